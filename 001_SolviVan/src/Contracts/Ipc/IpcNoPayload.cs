@@ -1,0 +1,3 @@
+namespace SolviVan.Contracts.Ipc;
+
+public readonly record struct IpcNoPayload;
