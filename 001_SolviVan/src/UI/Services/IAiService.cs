@@ -13,7 +13,7 @@ public interface IAiService
     Task<List<AiModelInfo>?> GetModelsAsync(string tier, CancellationToken ct = default);
     Task<bool> SelectModelAsync(string modelId, CancellationToken ct = default);
     Task<ulong> DeleteModelAsync(string modelId, CancellationToken ct = default);
-    Task<(string reply, string profile, string action)> SendChatAsync(string prompt, string lang, bool enableThinking = false, CancellationToken ct = default);
+    Task<(string Response, string? Action, string? Reasoning)> SendChatAsync(string prompt, string lang, bool enableThinking = false, CancellationToken ct = default);
     IAsyncEnumerable<AiChatChunk> SendChatStreamAsync(string prompt, string lang, bool enableThinking = false, CancellationToken ct = default);
     Task<bool> ClearChatAsync(CancellationToken ct = default);
     Task<bool> IsAiRunningAsync(CancellationToken ct = default);

@@ -62,7 +62,7 @@ public interface ICoreService
     Task<HardwareConditions?> DetectHardwareConditionsAsync();
     Task<TweakRevertReport?> RevertAllTweaksAsync();
     Task<bool> InitializeLicenseAsync(string hwid, string tokenJson, string signatureBase64);
-    Task<(bool success, string hwid, string tier, string reason)> IssueLicenseLeaseAsync(string hwid, string tier, long expiresAt);
+    Task<(bool Valid, string Token, string Signature, string ServerPublicKey)> IssueLicenseLeaseAsync(string hwid, string tier, long expiresAt);
     Task<(int trialDays, bool isLicensed)> GetTrialInfoAsync();
     Task<ServiceUpdaterStatus?> GetUpdaterStatusAsync(string? currentVersion = null);
     Task<ServiceUpdaterStatus?> CheckAppUpdateAsync(string? channel = null, string? currentVersion = null);

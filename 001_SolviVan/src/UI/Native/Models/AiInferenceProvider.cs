@@ -3,17 +3,6 @@ using CommunityToolkit.Mvvm.ComponentModel;
 
 namespace SolviVan.UI.Native.Models;
 
-/// <summary>
-/// Lifecycle order used by the Can* flags: NotDownloaded, Downloading, Downloaded, Active.
-/// </summary>
-public enum AiModelStatus
-{
-    NotDownloaded,
-    Downloading,
-    Downloaded,
-    Active
-}
-
 public class AiModelInfo : ObservableObject
 {
     [JsonPropertyName("id")]

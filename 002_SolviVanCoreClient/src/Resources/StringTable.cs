@@ -1,7 +1,7 @@
 using System.Runtime.InteropServices;
 using System.Text;
 
-namespace SolviVan.UI
+namespace Resources
 {
     [StructLayout(LayoutKind.Auto, CharSet=CharSet.Auto)]
     internal partial class StringTable

@@ -1,0 +1,32 @@
+namespace SolviVan.Contracts;
+
+public static class Constants
+{
+    public static class Updater
+    {
+        /// <summary>Phase names of <c>ServiceUpdaterStatus.Phase</c>.</summary>
+        public const string PhaseIdle = "idle";
+        public const string PhaseVerifying = "verifying";
+        public const string PhaseLaunchingInstaller = "launching_installer";
+        public const string PhaseError = "error";
+    }
+
+    public static class Ipc
+    {
+        public const string ReleaseChannelStable = "stable";
+        public const string ReleaseChannelCanary = "canary";
+    }
+
+    public static class Api
+    {
+        /// <summary>The product slug whose download route the updater resolves.</summary>
+        public const string UpdaterManifestPath = "optimizer";
+    }
+}
+
+/// <summary>Setting names shared by the pages that read and write them.</summary>
+public static class ProductAnchors
+{
+    public const string ExperimentalModeStateKey = SolviVan.UI.Services.SettingKeys.EnableExperimental;
+    public const string AiMasterToggleStateKey = "AiMasterToggle";
+}
