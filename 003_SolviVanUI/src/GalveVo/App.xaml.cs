@@ -20,7 +20,6 @@ using SolviVan.CoreClient.Settings;
 using SolviVan.UI.ViewModels;
 using SolviVan.UI.ViewModels.Pages;
 using CommunityToolkit.Mvvm.DependencyInjection;
-using SolviVan.UI.Services.Abstractions;
 using SolviVan.UI.Services.HostServices;
 using SolviVan.UI.Services.Navigation;
 using SolviVan.UI.Views.Windows;

@@ -7,7 +7,6 @@ using Microsoft.UI.Xaml.Media;
 using Microsoft.UI.Xaml.Media.Animation;
 using Microsoft.Win32;
 using SolviVan.Contracts.Models;
-using SolviVan.UI.Contracts.Services;
 using SolviVan.UI.Models;
 using SolviVan.UI.Utils;
 using Windows.UI.ViewManagement;

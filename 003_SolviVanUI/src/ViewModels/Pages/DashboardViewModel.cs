@@ -12,15 +12,6 @@ using System.Threading.Tasks;
 
 namespace SolviVan.UI.ViewModels.Pages;
 
-public enum DashboardScanState
-{
-    Idle,
-    Scanning,
-    Completed,
-    Applying,
-    Finished
-}
-
 public sealed partial class DashboardViewModel : ObservableObject, IDisposable
 {
     private readonly IDispatcherService _dispatcher;

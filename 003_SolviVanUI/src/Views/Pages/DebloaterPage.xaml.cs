@@ -5,7 +5,7 @@ namespace SolviVan.UI.Views.Pages
     /// <summary>
     /// DebloaterPage.
     /// </summary>
-    public sealed partial class DebloaterPage : global::Microsoft.UI.Xaml.Controls.Page, global::SolviVan.UI.Views.Pages.INavigableView<global::SolviVan.UI.ViewModels.Pages.DebloaterViewModel>
+    public sealed partial class DebloaterPage : global::Microsoft.UI.Xaml.Controls.Page, global::SolviVan.UI.Views.INavigableView<global::SolviVan.UI.ViewModels.Pages.DebloaterViewModel>
     {
         private readonly global::SolviVan.UI.ViewModels.Pages.DebloaterViewModel _viewModel;
         

@@ -75,3 +75,6 @@ public class SchedulerRunNowResponse
     [JsonPropertyName("success")]
     public bool Success { get; set; }
 }
+
+/// <summary>Messenger notice that the scheduled clean changed; null means "reload it".</summary>
+public sealed record SchedulerUpdatedMessage(SchedulerStatus? Status);
