@@ -93,8 +93,8 @@ public sealed partial class AiServiceClient : IAiService, IDisposable
         // With 12 GB the tier is "Balanced" and with 16 GB it is "Smart". "Max" needs at least 24
         // GB and a vendor string exactly equal to "NVIDIA", because this check is case-sensitive
         // while the backend check above is not.
-        string tier = ram < 14 ? "Balanced (3B-7B)" :
-                      ram >= 24 && hw.GpuVendor == "NVIDIA" ? "Max (32B-70B)" : "Smart (7B-14B)";
+        string tier = ram < 14 ? "Balanced" :
+                      ram >= 24 && hw.GpuVendor == "NVIDIA" ? "Max" : "Smart";
 
         return new AiHardwareReport
         {

@@ -140,7 +140,7 @@ public class SettingsClient : ISettingsService, IDisposable
         try
         {
             var all = await _ipcClient.RequestAsync<System.Collections.Generic.Dictionary<string, object?>, System.Collections.Generic.Dictionary<string, JsonElement>>(
-                "settings.get_all", new(), TimeSpan.FromSeconds(5), cancellationToken).ConfigureAwait(false);
+                SettingsProtocol.GetAll, new(), TimeSpan.FromSeconds(5), cancellationToken).ConfigureAwait(false);
             if (all != null && all.Count > 0)
             {
                 // The cache is replaced only when the service returns at least one entry; an empty
@@ -271,7 +271,7 @@ public class SettingsClient : ISettingsService, IDisposable
         try
         {
             await _ipcClient.RequestAsync<System.Collections.Generic.Dictionary<string, JsonElement>, JsonElement>(
-                "settings.set_many", packet, TimeSpan.FromSeconds(5), ct).ConfigureAwait(false);
+                SettingsProtocol.Patch, packet, TimeSpan.FromSeconds(5), ct).ConfigureAwait(false);
 
             return true;
         }
@@ -283,7 +283,7 @@ public class SettingsClient : ISettingsService, IDisposable
         try
         {
             await _ipcClient.RequestAsync<System.Collections.Generic.Dictionary<string, object?>, JsonElement>(
-                "settings.clear", new(), TimeSpan.FromSeconds(60), ct).ConfigureAwait(false);
+                SettingsProtocol.Reset, new(), TimeSpan.FromSeconds(60), ct).ConfigureAwait(false);
             // The cache is cleared whether or not the service answered, and the file is removed
             // afterwards in both cases.
             _cache.Clear();
