@@ -336,9 +336,9 @@ public sealed partial class SlidingCapsuleSwitch
         {
             ui.Button.IsEnabled = item.IsEnabled;
         }
-        else if (e.PropertyName == nameof(SegmentedItem.Icon) ||
+        else if (e.PropertyName == nameof(SegmentedItem.IconGlyph) ||
                  e.PropertyName == nameof(SegmentedItem.Value) ||
-                 e.PropertyName == nameof(SegmentedItem.AnimatedIcon))
+                 e.PropertyName == nameof(SegmentedItem.IconAnimationType))
         {
             // For Icon updates, easier to just trigger a full rebuild to handle type/content generation
             RebuildItems();

@@ -394,7 +394,7 @@ public sealed class MelvotroApiClient : IMelvotroApiClient
         return payload;
     }
 
-    private (string? Status, string? Message) TryReadApiError(string json)
+    private (string? Message, string? Status) TryReadApiError(string json)
     {
         try
         {
@@ -447,7 +447,7 @@ public sealed class MelvotroApiClient : IMelvotroApiClient
                 }
             }
 
-            return (status, message);
+            return (message, status);
         }
         catch (JsonException) { }
         return (null, null);

@@ -66,10 +66,9 @@ public static class ServiceCollectionExtensions
         foreach (Type type in uiAssembly.GetTypes().Where(t =>
                      t.IsClass && !t.IsAbstract && typeof(Microsoft.UI.Xaml.Controls.Page).IsAssignableFrom(t) && t.Namespace == pageNamespace))
         {
-            // Maps a page name to its view model name by swapping the "SettingsPage" text for
-            // "SettingsViewModel"; a page whose name lacks that text keeps its own name as the
-            // lookup key.
-            string vmName = type.Name.Replace(nameof(Views.Pages.SettingsPage), nameof(ViewModels.Pages.SettingsViewModel));
+            // Maps a page name to its view model name by swapping the "Page" text for
+            // "ViewModel", e.g. DnsPage to DnsViewModel.
+            string vmName = type.Name.Replace("Page", "ViewModel");
             Type? vmType = uiAssembly.GetType(viewModelNamespace + '.' + vmName);
 
             // A page with no matching view model type is not registered at all, so resolving it

@@ -704,7 +704,7 @@ public partial class SystemToolsViewModel : ObservableObject, IDisposable
     [RelayCommand]
     public void NavigateToDns()
     {
-        _navigation.Navigate("DnsPage");
+        _navigation.Navigate(NavigationDestination.Dns);
     }
 
     public async Task CheckSecureDnsStatusAsync()

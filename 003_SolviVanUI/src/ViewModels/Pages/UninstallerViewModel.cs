@@ -19,6 +19,9 @@ public partial class UninstallerViewModel : ObservableObject, INavigationAware, 
         _ = Task.Delay(delayMs).ContinueWith(_2 => _dispatcher.ExecuteOnUIThread(() => StatusMessage = string.Empty));
     }
 
+    /// <summary>The page key the loading policy is asked about.</summary>
+    private const string InstalledAppsListPageId = "uninstaller";
+
     private readonly ICoreService _core;
     private readonly ILocalizationService _localization;
     private readonly IDialogService _dialogs;
@@ -235,7 +238,7 @@ public partial class UninstallerViewModel : ObservableObject, INavigationAware, 
         {
             StatusMessage = string.Empty;
             var title = _localization.GetString("Dialog.LicenseRequired");
-            await _dialogs.ShowLicenseRequiredAsync(message: title);
+            await _dialogs.ShowLicenseRequiredAsync(title);
         }
         catch (Exception ex)
         {

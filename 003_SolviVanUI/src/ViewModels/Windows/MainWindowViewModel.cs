@@ -304,7 +304,7 @@ public partial class MainWindowViewModel : ObservableObject, IDisposable
     public void QuickOptimize() => Navigate("ApplicationStartupOptimization");
 
     [RelayCommand]
-    public void QuickSettings() => Navigate("Settings");
+    public void QuickSettings() => Navigate(NavigationDestination.Settings);
 
     [RelayCommand]
     public async Task QuickPurgeRamAsync()
@@ -690,7 +690,7 @@ public partial class MainWindowViewModel : ObservableObject, IDisposable
     {
         IsExperimentalEnabled = message.IsEnabled;
         // Leaves the experimental page when the feature is turned off while it is open.
-        if (!message.IsEnabled && CurrentDestination == "ExperimentalFeatures")
+        if (!message.IsEnabled && CurrentDestination == NavigationDestination.AiAssistant)
         {
             Navigate("Dashboard");
         }
