@@ -191,6 +191,14 @@ namespace GalveVo
 
         protected override async void OnLaunched(LaunchActivatedEventArgs args)
         {
+            // A later instance skipped InitializeComponent in App(); it ends here before it builds a
+            // listener, host or window of its own.
+            if (!_isFirstInstance)
+            {
+                Exit();
+                return;
+            }
+
             string[] cmdArgs = Environment.GetCommandLineArgs();
 
             // Detect if app was launched with --minimized flag (from Windows Startup)

@@ -142,6 +142,28 @@ public sealed class DialogService : IDialogService
         => ConfirmAsync(title, message, primaryButtonText, null, severity, glyph);
 
     /// <summary>
+    /// The app-style layout: the message as subtitle under the title, the description as body, the
+    /// app name as item, the publisher as badge and the footnote as note. showCancel false hides
+    /// the cancel button.
+    /// </summary>
+    public Task<bool> ConfirmAsync(
+        string title, string message, string description, string primaryButtonText,
+        string? appDisplayName, string? publisher, ConfirmSeverity severity, string? footnote,
+        bool showCancel = true, string? cancelButtonText = null)
+        => ConfirmAsync(new ConfirmDialogOptions
+        {
+            Title = title,
+            Subtitle = message,
+            Description = description,
+            PrimaryButtonText = primaryButtonText,
+            CancelButtonText = showCancel ? cancelButtonText : string.Empty,
+            ItemName = appDisplayName,
+            BadgeText = publisher,
+            Severity = severity,
+            NoteText = footnote,
+        });
+
+    /// <summary>
     /// The string-severity overload. Every parameter after primaryButtonText is optional here, so
     /// calls that supply only those leading arguments bind to this overload.
     /// </summary>

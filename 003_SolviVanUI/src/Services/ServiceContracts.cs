@@ -95,6 +95,7 @@ public interface IDialogService
     Task<bool> ConfirmAsync(string title, string message, string primaryButtonText, string cancelButtonText, string itemName, string badgeText, SolviVan.Contracts.Models.ConfirmSeverity severity, string? noteText = null, string? glyph = null);
     Task<bool> ConfirmAsync(string title, string message, string primaryButtonText, string cancelButtonText, SolviVan.Contracts.Models.ConfirmSeverity severity, string? glyph = null);
     Task<bool> ConfirmAsync(string title, string message, string primaryButtonText, SolviVan.Contracts.Models.ConfirmSeverity severity, string? glyph = null);
+    Task<bool> ConfirmAsync(string title, string message, string description, string primaryButtonText, string? appDisplayName, string? publisher, SolviVan.Contracts.Models.ConfirmSeverity severity, string? footnote, bool showCancel = true, string? cancelButtonText = null);
 
     /// <summary>
     /// Severity is passed as a string here, and a misspelled value cannot be caught at compile

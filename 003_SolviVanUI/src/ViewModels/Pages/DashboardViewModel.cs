@@ -415,14 +415,15 @@ public sealed partial class DashboardViewModel : ObservableObject, IDisposable
                 }
                 IsOptimizerEnabled = selectState;
 
-                IsRamCleanEnabled = selectState;
-
                 if (ScannedUpdates.Count > 0)
                 {
                     foreach (var u in ScannedUpdates) u.IsSelected = selectState;
                     TotalUpdatesCount = ScannedUpdates.Count(u => u.IsSelected);
                 }
                 IsSoftwareUpdatesEnabled = selectState;
+
+                // Last: its change handler recalculates the master box from all groups.
+                IsRamCleanEnabled = selectState;
 
                 OnPropertyChanged(nameof(HasIssuesFound));
                 OnPropertyChanged(nameof(ScanSummaryText));

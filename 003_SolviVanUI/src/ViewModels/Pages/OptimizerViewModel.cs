@@ -258,8 +258,9 @@ public partial class OptimizerViewModel : ObservableObject, INavigationAware, ID
                 report.SuccessfulTweaks,
                 report.FailedTweaks);
             // Reloading replaces every TweakInfo, so each tweak's IsApplied reflects what the
-            // preset changed. IsLoading is still true at this point, and LoadTweaksAsync returns
-            // at once when IsLoading is set.
+            // preset changed. IsLoading is released first, because LoadTweaksAsync returns at
+            // once while it is set.
+            IsLoading = false;
             await LoadTweaksAsync();
 
             ClearStatusAfterDelay();

@@ -2,6 +2,7 @@ using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using CommunityToolkit.Mvvm.Messaging;
 using SolviVan.UI.Models;
+using SolviVan.Contracts;
 using SolviVan.Contracts.Models;
 using SolviVan.UI.Native.Models;
 using SolviVan.UI.Services;
@@ -91,7 +92,7 @@ namespace SolviVan.UI.ViewModels.Pages
             InitializeUpdateChannels();
             // Updater channel first, then the stored setting, then beta. The match is
             // case-insensitive and unknown codes fall back to the first channel (beta).
-            var configuredChannel = _updater?.CurrentChannel ?? _settings.GetValue("AppUpdater.Channel", UpdateCheckResponse.ChannelBeta);
+            var configuredChannel = _updater?.CurrentChannel ?? _settings.GetValue("UpdateChannel", UpdateCheckResponse.ChannelBeta);
             SelectedUpdateChannel = UpdateChannels.FirstOrDefault(x => string.Equals(x.Code, configuredChannel, StringComparison.OrdinalIgnoreCase)) ?? UpdateChannels[0];
 
             InitializeAppearanceOptions();
@@ -108,7 +109,7 @@ namespace SolviVan.UI.ViewModels.Pages
             // registry state.
             IsStartWithWin = _settings.GetValue("StartWithWindows.Enabled", _settings.GetValue("StartWithWindows.Registered", registered));
             IsViewAtBoot = _settings.GetValue("StartWithWindows.ViewAtBoot", true);
-            IsExperimentalEnabled = _settings.GetValue("Global.ExperimentalMode", false);
+            IsExperimentalEnabled = _settings.GetValue(ProductAnchors.ExperimentalModeStateKey, false);
             IsAutoUpdateEnabled = _settings.GetValue("AppUpdater.AutoUpdateEnabled", _updater?.AutoUpdateEnabled ?? false);
             UpdateCachedIndicators();
             _suppressToggleEvents = false;
@@ -132,12 +133,12 @@ namespace SolviVan.UI.ViewModels.Pages
                         _localization.GetString("Settings_ExperimentalConfirmTitle"),
                         _localization.GetString("Settings_ExperimentalConfirmMessage"),
                         _localization.GetString("Settings_ExperimentalConfirmPrimary"),
-                        _localization.GetString("Confirm_Yes"),
-                        null,
                         _localization.GetString("Settings_ExperimentalConfirmCancel"),
+                        null,
+                        null,
                         ConfirmSeverity.Warning,
                         null,
-                        LogChannels.Settings);
+                        null);
                     if (!confirmed)
                     {
                         IsExperimentalEnabled = false;
@@ -146,7 +147,7 @@ namespace SolviVan.UI.ViewModels.Pages
 
                     // The setting is saved and the message sent only after the user confirms.
                     // Until then the toggle shows on but nothing is persisted.
-                    _settings.SetValue("Global.ExperimentalMode", true);
+                    _settings.SetValue(ProductAnchors.ExperimentalModeStateKey, true);
                     WeakReferenceMessenger.Default.Send(new ExperimentalModeChangedMessage(true));
                 }
                 catch
@@ -206,12 +207,12 @@ namespace SolviVan.UI.ViewModels.Pages
                     _localization.GetString("Settings_PreloadUltraConfirmTitle"),
                     _localization.GetString("Settings_PreloadUltraConfirmMessage"),
                     _localization.GetString("Settings_PreloadUltraConfirmPrimary"),
-                    _localization.GetString("Confirm_Yes"),
-                    null,
                     _localization.GetString("Confirm_No"),
+                    null,
+                    null,
                     ConfirmSeverity.Warning,
                     null,
-                    LogChannels.Settings);
+                    null);
                 if (!confirmed)
                 {
                     // On cancel the segmented control has already moved to Ultra, so the index is
@@ -497,7 +498,7 @@ namespace SolviVan.UI.ViewModels.Pages
                     HasUpdate = payload.HasUpdate;
                     UpdateReleaseNotes = payload.ReleaseNotes;
                     UpdateSha256 = string.IsNullOrWhiteSpace(payload.Sha256) ? string.Empty : $"SHA256: {payload.Sha256}";
-                    UpdateUri = _api.ResolveDownloadUri(payload.DownloadUrl, "", "", SelectedUpdateChannel.Code);
+                    UpdateUri = _api.ResolveDownloadUri(payload.DownloadUrl, Constants.Api.UpdaterManifestPath, "", SelectedUpdateChannel.Code);
                     // Unlike the updater path, a download link is shown only when an update
                     // exists.
                     HasUpdateDownloadLink = HasUpdate && UpdateUri is not null;
@@ -665,7 +666,7 @@ namespace SolviVan.UI.ViewModels.Pages
             }
             else
             {
-                _settings.SetValue("Global.ExperimentalMode", false);
+                _settings.SetValue(ProductAnchors.ExperimentalModeStateKey, false);
                 WeakReferenceMessenger.Default.Send(new ExperimentalModeChangedMessage(false));
                 _settings.SetValue("BetaFix.ExperimentalBannerPending", false);
                 // The returned task is not awaited, so stopping the AI service goes on after this

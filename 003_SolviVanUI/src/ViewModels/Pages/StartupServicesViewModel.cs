@@ -134,8 +134,8 @@ public partial class StartupServicesViewModel : ObservableObject, INavigationAwa
                 // leaves the row as it was.
                 service.StartupType = target;
                 service.Status = target == ServiceStartupTypes.Disabled
-                    ? LocalizationKeys.OptP23StatusStopped
-                    : LocalizationKeys.OptP23StatusRunning;
+                    ? AppServiceStatusKinds.Disabled
+                    : AppServiceStatusKinds.Enabled;
                 service.RefreshLocalizedState(localization);
                 StatusMessage = localization.Format(LocalizationKeys.OptP23StatusToggleSuccess, service.DisplayName);
             }

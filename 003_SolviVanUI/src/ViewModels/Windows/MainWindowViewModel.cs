@@ -4,6 +4,7 @@ using System.Reflection;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using CommunityToolkit.Mvvm.Messaging;
+using SolviVan.Contracts;
 using SolviVan.Contracts.Models;
 using SolviVan.UI.Models;
 using SolviVan.UI.Native.Models;
@@ -101,7 +102,7 @@ public partial class MainWindowViewModel : ObservableObject, IDisposable
         _l10nService.PropertyChanged += OnLocalizationServicePropertyChanged;
 
         UpdateTrialProperties();
-        _licenseService.LicenseStateChanged += OnLicenseStateChanged;
+        _licenseService.LicenseStateChanged += OnLicenseStateChangedOnUiThread;
         _licenseService.InitializeAsync();
 
 
@@ -115,7 +116,7 @@ public partial class MainWindowViewModel : ObservableObject, IDisposable
 
         _navigationService.CanGoBackChanged += OnCanGoBackChanged;
 
-        IsExperimentalEnabled = _settingsService.GetValue("Ultra_IsExperimentalEnabled", false);
+        IsExperimentalEnabled = _settingsService.GetValue(ProductAnchors.ExperimentalModeStateKey, false);
         WeakReferenceMessenger.Default.Register<ExperimentalModeChangedMessage>(this, OnExperimentalModeChanged);
         
 
@@ -363,7 +364,7 @@ public partial class MainWindowViewModel : ObservableObject, IDisposable
         var cancel = _l10nService.GetString("Common_Cancel");
         
         // Deactivation runs only after the user confirms in the danger-styled dialog.
-        var confirmed = await _dialogService.ConfirmAsync(title, desc, confirm, cancel, null, bullet1, ConfirmSeverity.Danger, bullet2, "Licenses");
+        var confirmed = await _dialogService.ConfirmAsync(title, desc, confirm, cancel, null, bullet1, ConfirmSeverity.Danger, bullet2, SegoeFluentIcons.Key);
         if (confirmed)
         {
             await _licenseService.DeactivateAsync();
@@ -430,6 +431,9 @@ public partial class MainWindowViewModel : ObservableObject, IDisposable
         }
     }
 
+
+    /// <summary>The licence service raises its event from a timer thread; bound state changes on the UI thread.</summary>
+    private void OnLicenseStateChangedOnUiThread(object? sender, EventArgs e) => _dispatcher.ExecuteOnUIThread(() => OnLicenseStateChanged(sender, e));
 
     private void OnLicenseStateChanged(object? sender, EventArgs e)
     {
@@ -628,7 +632,7 @@ public partial class MainWindowViewModel : ObservableObject, IDisposable
     public void Dispose()
     {
         _l10nService.LanguageChanged -= OnLanguageChanged;
-        _licenseService.LicenseStateChanged -= OnLicenseStateChanged;
+        _licenseService.LicenseStateChanged -= OnLicenseStateChangedOnUiThread;
 
         if (_updaterService != null)
             _updaterService.UpdateAvailable -= OnAppUpdateAvailable;
