@@ -5,6 +5,7 @@ using Microsoft.UI.Xaml.Controls;
 using Microsoft.UI.Xaml.Input;
 using SolviVan.UI.Services;
 using SolviVan.UI.Utils;
+using GalveVo;
 using Windows.System;
 
 namespace SolviVan.UI.Views.Dialogs;

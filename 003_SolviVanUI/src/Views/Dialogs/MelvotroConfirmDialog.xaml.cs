@@ -308,7 +308,7 @@ public sealed partial class MelvotroConfirmDialog : ContentDialog
             return fallbackBrush;
         }
 
-        return new Microsoft.UI.Xaml.Media.SolidColorBrush(Windows.UI.Color.FromArgb(0xFF, 0x2C, 0xC8, 0x4E));
+        return new Microsoft.UI.Xaml.Media.SolidColorBrush(global::Windows.UI.Color.FromArgb(0xFF, 0x2C, 0xC8, 0x4E));
     }
 
     private void OnPrimaryButtonClick(object sender, RoutedEventArgs e)
