@@ -130,7 +130,7 @@ namespace SolviVan.UI.ViewModels.Pages
             _dispatcher = dispatcher;
             _filePicker = filePicker;
             _settings = settings;
-            ShowReasoning = _settings?.GetValue<bool>("AiShowReasoning", true) ?? true;
+            ShowReasoning = _settings?.GetValue<bool>("AiShowReasoning", false) ?? false;
 
             // Subscribe to language changes so UI layouts refresh dynamically
             _localization.LanguageChanged += OnLanguageChanged;
@@ -414,7 +414,7 @@ namespace SolviVan.UI.ViewModels.Pages
             {
                 ChatMessages.Add(new AiChatMessage
                 {
-                    Sender = "AI Optimizer",
+                    Sender = "Ai",
                     Message = _localization.GetString("Ai.WelcomeMessage"),
                     Timestamp = DateTime.Now
                 });
@@ -473,7 +473,7 @@ namespace SolviVan.UI.ViewModels.Pages
 
             var aiMessage = new AiChatMessage
             {
-                Sender = "AI Optimizer",
+                Sender = "Ai",
                 Message = string.Empty,
                 Reasoning = string.Empty,
                 Timestamp = DateTime.Now,
@@ -530,7 +530,7 @@ namespace SolviVan.UI.ViewModels.Pages
                     aiMessage.Reasoning += chunk.Token;
                 }
             }
-            else if (chunk.Kind == "content")
+            else if (chunk.Kind == "token")
             {
                 aiMessage.Message += chunk.Token;
                 aiMessage.Message = StripInlineThinkingMarkup(aiMessage.Message);
@@ -839,8 +839,12 @@ namespace SolviVan.UI.ViewModels.Pages
                 string.Format(_localization.GetString("Ai.ConfirmDeleteModelMessage"), model.FileSizeMb),
                 _localization.GetString("Ai.DeleteButton"),
                 _localization.GetString("Common.Cancel"),
-                model.Name, null, ConfirmSeverity.Danger, null, "Common.BackToSafety");
+                model.Name, null, ConfirmSeverity.Danger, null, UI.Models.AppGlyph.Delete);
             if (!confirmed) return;
+
+            // This is read before the download is cancelled, because the cancel resets the status
+            // and would otherwise hide that the model was active.
+            bool wasActive = model.Status == AiModelStatus.Active;
 
             // Any running download is cancelled first, so that the service and the status reset
             // below see no transfer in progress when the files are removed.
@@ -858,9 +862,6 @@ namespace SolviVan.UI.ViewModels.Pages
             }
             catch (Exception) { }
 
-            // This is read before the status is reset, because the reset would otherwise hide that
-            // the model was active.
-            bool wasActive = model.Status == AiModelStatus.Active;
             model.Status = AiModelStatus.NotDownloaded;
             model.DownloadProgress = 0.0;
             model.DownloadSpeed = string.Empty;
@@ -973,7 +974,7 @@ namespace SolviVan.UI.ViewModels.Pages
             }
 
             var totalSizeInBytes = allFiles.Sum(f => f.Size);
-            var totalSizeGb = totalSizeInBytes / (1024.0 * 1024.0);
+            var totalSizeGb = totalSizeInBytes / (1024.0 * 1024.0 * 1024.0);
 
             var description = string.Format(
                 _localization.GetString("Ai.StorageMigrationMessage"),

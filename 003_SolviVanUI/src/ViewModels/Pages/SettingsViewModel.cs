@@ -282,11 +282,10 @@ namespace SolviVan.UI.ViewModels.Pages
         {
             for (var i = 0; i < PreloadOptions.Count; i++)
             {
-                // The labels are re-read by index using keys such as "Settings_PreloadLevel2", not
-                // the LabelKey/ToolTipKey that InitializePreloadOptions stored. Position i must
-                // equal the enum value.
-                PreloadOptions[i].Label = _localization.GetString($"Settings_PreloadLevel{i}");
-                PreloadOptions[i].ToolTip = _localization.GetString($"Settings_PreloadLevel{i}Description");
+                // The labels are re-read with the LabelKey/ToolTipKey that InitializePreloadOptions
+                // stored.
+                PreloadOptions[i].Label = _localization.GetString(PreloadOptions[i].LabelKey!);
+                PreloadOptions[i].ToolTip = _localization.GetString(PreloadOptions[i].ToolTipKey!);
             }
         }
 
