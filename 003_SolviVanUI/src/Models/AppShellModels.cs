@@ -14,6 +14,7 @@ public enum AppAppearanceMode
 public enum AppHubSubTab
 {
     Catalog,
+    Apps = Catalog,
     Updates,
     Uninstaller,
     Debloater
