@@ -92,8 +92,8 @@ public static class AppHubResourceKeys
     public const string StatusUpdatingAll = "StatusUpdatingAll";
     public const string StatusWaitingLeftover = "StatusWaitingLeftover";
     public const string SubTabApps = "Apps";
-    public const string SubTabDebloater = "Privacy";
-    public const string SubTabUninstaller = "Uninstaller";
+    public const string SubTabDebloater = NavigationDestination.Debloater;
+    public const string SubTabUninstaller = NavigationDestination.Uninstaller;
     public const string SubTabUpdates = "Updates";
     public const string TabApps = "TabApps";
     public const string TabCatalog = "Catalog";

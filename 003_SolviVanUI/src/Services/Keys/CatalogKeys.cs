@@ -24,10 +24,10 @@ public static class OptimizerCategoryCatalog
 public static class OptimizerSubTabCatalog
 {
     public const string Tweaks = "Tweaks";
-    public const string TweaksAlias = "Performance";
+    public const string TweaksAlias = NavigationDestination.Performance;
     public const string Services = "Services";
     /// <summary>The tab id NavigationService passes when the startup services route redirects here.</summary>
-    public const string ServicesAlias = "Startup";
+    public const string ServicesAlias = NavigationDestination.StartupServices;
 }
 
 /// <summary>Risk levels of tweaks, lower-cased as the optimizer page compares them.</summary>

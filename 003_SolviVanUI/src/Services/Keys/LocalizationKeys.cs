@@ -173,7 +173,7 @@ public static class LocalizedStrings
     /// <summary>Navigation parameters that make the settings page scroll to its update and about section.</summary>
     public static class Navigation
     {
-        public const string TagAbout = "AboutPage";
-        public const string TagUpdate = "Updates";
+        public const string TagAbout = NavigationDestination.About;
+        public const string TagUpdate = SolviVan.UI.Services.Navigation.NavigationKeys.Updates;
     }
 }
