@@ -1,5 +1,6 @@
 using System.Reflection;
 using System.Runtime.CompilerServices;
+using Microsoft.Extensions.DependencyInjection;
 using SolviVan.UI.Models;
 using SolviVan.UI.Services;
 
@@ -108,5 +109,39 @@ public static class TestEnvironment
         var deadline = DateTime.UtcNow.AddMilliseconds(timeoutMs);
         while (!condition() && DateTime.UtcNow < deadline) await Task.Delay(20);
         Assert.True(condition(), "condition not met in time");
+    }
+}
+
+/// <summary>
+/// The app's own service collection (AddCoreServices/AddViewModels/AddViews) with the host-bound
+/// services replaced by in-test doubles: Core process, window dialogs, dispatcher, Windows
+/// resource strings, settings store, clipboard and file picker.
+/// </summary>
+public sealed class TestHost
+{
+    public Fake<ICoreService> Core { get; } = Fake<ICoreService>.Create();
+    public Fake<IDialogService> Dialogs { get; } = Fake<IDialogService>.Create();
+    public Fake<IClipboardService> Clipboard { get; } = Fake<IClipboardService>.Create();
+    public Fake<IFilePickerService> FilePicker { get; } = Fake<IFilePickerService>.Create();
+    public InlineDispatcher Dispatcher { get; } = new();
+    public KeyLocalization Localization { get; } = new();
+    public MemorySettings Settings { get; } = new();
+    private IServiceProvider? _provider;
+
+    public IServiceProvider Services => _provider ??= Build();
+
+    public T Get<T>() where T : notnull => Services.GetRequiredService<T>();
+
+    private IServiceProvider Build()
+    {
+        var services = new ServiceCollection().AddCoreServices().AddViewModels().AddViews();
+        services.AddSingleton(Core.Object);
+        services.AddSingleton(Dialogs.Object);
+        services.AddSingleton(Clipboard.Object);
+        services.AddSingleton(FilePicker.Object);
+        services.AddSingleton<IDispatcherService>(Dispatcher);
+        services.AddSingleton<ILocalizationService>(Localization);
+        services.AddSingleton<ISettingsService>(Settings);
+        return services.BuildServiceProvider();
     }
 }
