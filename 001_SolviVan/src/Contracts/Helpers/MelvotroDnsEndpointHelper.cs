@@ -17,7 +17,7 @@ public static class MelvotroDnsEndpointHelper
         if (string.IsNullOrWhiteSpace(endpoint)) return false;
         var trimmed = endpoint.Trim();
 
-        if (Uri.TryCreate(trimmed, UriKind.Absolute, out var uri))
+        if (Uri.TryCreate(trimmed, UriKind.Absolute, out var uri) && !string.IsNullOrEmpty(uri.Host))
         {
             var host = uri.Host;
             return host.Equals(MelvotroDomainSuffix, StringComparison.OrdinalIgnoreCase) ||
