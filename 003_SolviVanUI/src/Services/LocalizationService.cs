@@ -137,7 +137,7 @@ public sealed class LocalizationService : ILocalizationService, INotifyPropertyC
             _resourceContext = _resourceManager.CreateResourceContext();
             // Applies the language qualifier once, when the context is created; SetLanguage clears
             // it so it gets rebuilt.
-            _resourceContext.QualifierValues[RequestedLanguageSettingKey] = _currentLanguageCode;
+            _resourceContext.QualifierValues["Language"] = _currentLanguageCode;
         }
     }
 }
