@@ -69,12 +69,14 @@ public partial class DiskMetric : ObservableObject
     partial void OnTotalBytesChanged(ulong value)
     {
         OnPropertyChanged(nameof(UsedPercent));
+        OnPropertyChanged(nameof(FormattedPercent));
         OnPropertyChanged(nameof(FormattedTotal));
     }
 
     partial void OnUsedBytesChanged(ulong value)
     {
         OnPropertyChanged(nameof(UsedPercent));
+        OnPropertyChanged(nameof(FormattedPercent));
         OnPropertyChanged(nameof(FormattedUsed));
     }
 }
