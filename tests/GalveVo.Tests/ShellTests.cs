@@ -1,3 +1,5 @@
+using System.Reflection;
+using System.Xml.Linq;
 using Microsoft.Extensions.DependencyInjection;
 using SolviVan.UI.Services;
 
@@ -17,6 +19,30 @@ public class ShellTests
         {
             Assert.Contains(services, d => d.ServiceType == page);
             Assert.Contains(services, d => d.ServiceType.Name == page.Name.Replace("Page", "ViewModel"));
+        }
+    }
+
+    [Fact]
+    public void S2_menu_tags_and_page_calls_route_to_registered_pages()
+    {
+        T Field<T>(string name) => (T)typeof(NavigationService).GetField(name, BindingFlags.NonPublic | BindingFlags.Static)!.GetValue(null)!;
+        var routes = Field<IReadOnlyDictionary<string, Type>>("Routes");
+        var legacy = Field<IReadOnlyDictionary<string, (string Destination, string TabId)>>("LegacyRoutes");
+        var services = new ServiceCollection().AddCoreServices().AddViewModels().AddViews();
+
+        var dir = new DirectoryInfo(AppContext.BaseDirectory);
+        while (!Directory.Exists(Path.Combine(dir.FullName, "003_SolviVanUI"))) dir = dir.Parent!;
+        var tags = XDocument.Load(Path.Combine(dir.FullName, "003_SolviVanUI/src/Views/Windows/MainWindow.xaml"))
+            .Descendants().Where(e => e.Name.LocalName == "NavigationViewItem").Select(e => (string)e.Attribute("Tag")!).ToList();
+        Assert.Equal(10, tags.Count);
+
+        // Page calls: SystemTools → DNS, Settings → About, the window's quick actions.
+        string[] calls = [NavigationDestination.Dns, "AboutPage", "SoftwareScanner", "ApplicationStartupOptimization", NavigationDestination.Settings];
+        foreach (var key in tags.Concat(calls))
+        {
+            var destination = legacy.TryGetValue(key, out var redirect) ? redirect.Destination : key;
+            Assert.True(routes.TryGetValue(destination, out var page), key);
+            Assert.Contains(services, d => d.ServiceType == page);
         }
     }
 }
