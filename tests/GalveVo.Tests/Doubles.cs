@@ -103,6 +103,21 @@ public static class TestEnvironment
     internal static void IsolateLocalData() =>
         Environment.SetEnvironmentVariable("XDG_DATA_HOME", Directory.CreateTempSubdirectory("galvevo-data-").FullName);
 
+    /// <summary>
+    /// WinRT can't start here: code under test that reaches a Windows API (a toast, a package
+    /// query) fails inside its own try/catch, but the WinRT runtime's module object, whose
+    /// constructor failed, would then crash the test host from its finalizer. Give the runtime a
+    /// module object that is never finalized.
+    /// </summary>
+    [ModuleInitializer]
+    internal static void KeepWinRTModuleFromFinalizing()
+    {
+        var moduleType = typeof(WinRT.IObjectReference).Assembly.GetType("WinRT.WinRTModule")!;
+        var module = RuntimeHelpers.GetUninitializedObject(moduleType);
+        GC.SuppressFinalize(module);
+        moduleType.GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static)!.SetValue(null, module);
+    }
+
     /// <summary>Waits (bounded) until a condition set by background work holds.</summary>
     public static async Task Until(Func<bool> condition, int timeoutMs = 5000)
     {

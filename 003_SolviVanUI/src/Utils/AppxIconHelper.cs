@@ -12,7 +12,6 @@ public static class AppxIconHelper
     public static string? ResolveIconUrl(string? packageName, string? displayName)
     {
         if (string.IsNullOrWhiteSpace(packageName) && string.IsNullOrWhiteSpace(displayName)) return null;
-        if (!OperatingSystem.IsWindows()) return null;
         try
         {
             var packages = new PackageManager().FindPackagesForUser(string.Empty).ToList();
