@@ -173,19 +173,7 @@ public sealed partial class DnsViewModel : ObservableObject, INavigationAware, I
     public async Task RefreshStatusAsync()
     {
         if (IsBusy) return;
-        IsBusy = true;
-        try
-        {
-            await LoadStatusAsync();
-        }
-        catch (Exception ex)
-        {
-            StatusMessage = _localization.Format("Dns.Status.Error", ex.Message);
-        }
-        finally
-        {
-            IsBusy = false;
-        }
+        await RunBusyAsync(LoadStatusAsync);
     }
 
     [RelayCommand]
@@ -194,9 +182,8 @@ public sealed partial class DnsViewModel : ObservableObject, INavigationAware, I
         if (!CanSaveApiKey) return;
         var key = ApiKeyInput.Trim();
 
-        IsBusy = true;
         StatusMessage = _localization.GetString("Dns.Status.CheckingKey");
-        try
+        await RunBusyAsync(async () =>
         {
             // The key is accepted when the account behind it lists at least one profile.
             var profiles = await _core.GetDnsProfilesAsync(key);
@@ -213,16 +200,8 @@ public sealed partial class DnsViewModel : ObservableObject, INavigationAware, I
             MaskedApiKey = MaskKey(key);
             SyncProfiles(profiles, _status?.ProfileId);
             StatusMessage = _localization.Format("Dns.Status.KeySaved", profiles.Count);
-        }
-        catch (Exception ex)
-        {
-            StatusMessage = _localization.Format("Dns.Status.Error", ex.Message);
-        }
-        finally
-        {
-            IsBusy = false;
-            NotifyStateChanged();
-        }
+        });
+        NotifyStateChanged();
     }
 
     [RelayCommand]
@@ -251,8 +230,7 @@ public sealed partial class DnsViewModel : ObservableObject, INavigationAware, I
         var chosen = await _dialogs.ShowUltralowServerSelectionDialogAsync(current);
         if (string.IsNullOrEmpty(chosen) || string.Equals(chosen, current, StringComparison.OrdinalIgnoreCase)) return;
 
-        IsBusy = true;
-        try
+        await RunBusyAsync(async () =>
         {
             await _settings.SetValuesAsync(new Dictionary<string, object?> { [SettingKeys.UltralowServerLocation] = chosen });
             UpdateServerDisplayName();
@@ -264,15 +242,7 @@ public sealed partial class DnsViewModel : ObservableObject, INavigationAware, I
                 ShowResult(result, "Dns.Status.Enabled", "Dns.Status.EnableFailed");
                 await LoadStatusAsync();
             }
-        }
-        catch (Exception ex)
-        {
-            StatusMessage = _localization.Format("Dns.Status.Error", ex.Message);
-        }
-        finally
-        {
-            IsBusy = false;
-        }
+        });
     }
 
     [RelayCommand]
@@ -286,8 +256,7 @@ public sealed partial class DnsViewModel : ObservableObject, INavigationAware, I
             return;
         }
 
-        IsBusy = true;
-        try
+        await RunBusyAsync(async () =>
         {
             if (IsSecureDnsActive)
             {
@@ -301,15 +270,7 @@ public sealed partial class DnsViewModel : ObservableObject, INavigationAware, I
             }
 
             await LoadStatusAsync();
-        }
-        catch (Exception ex)
-        {
-            StatusMessage = _localization.Format("Dns.Status.Error", ex.Message);
-        }
-        finally
-        {
-            IsBusy = false;
-        }
+        });
     }
 
     [RelayCommand]
@@ -324,8 +285,7 @@ public sealed partial class DnsViewModel : ObservableObject, INavigationAware, I
             ConfirmSeverity.Warning);
         if (!confirmed) return;
 
-        IsBusy = true;
-        try
+        await RunBusyAsync(async () =>
         {
             var result = await _core.ClearSecureDnsAsync();
             ShowResult(result, "Dns.Status.Cleared", "Dns.Status.ClearFailed");
@@ -345,26 +305,29 @@ public sealed partial class DnsViewModel : ObservableObject, INavigationAware, I
             }
 
             await LoadStatusAsync();
-        }
-        catch (Exception ex)
-        {
-            StatusMessage = _localization.Format("Dns.Status.Error", ex.Message);
-        }
-        finally
-        {
-            IsBusy = false;
-        }
+        });
     }
 
     private async Task SwitchProfileAsync(DnsProfileItemModel profile)
     {
-        IsBusy = true;
-        try
+        await RunBusyAsync(async () =>
         {
             var result = await _core.SwitchDnsProfileAsync(profile.Id);
             ShowResult(result, "Dns.Status.ProfileSwitched", "Dns.Status.ProfileSwitchFailed");
             // A refused switch puts the selection back on the Core's profile.
             await LoadStatusAsync();
+        });
+    }
+
+    /// <summary>
+    /// Runs a Core action with the page marked busy; a failure shows as the status message.
+    /// </summary>
+    private async Task RunBusyAsync(Func<Task> action)
+    {
+        IsBusy = true;
+        try
+        {
+            await action();
         }
         catch (Exception ex)
         {
