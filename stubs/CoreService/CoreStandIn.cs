@@ -2,7 +2,8 @@
 // request pipe with the envelopes and framing of MelvotroIpcClient: the settings protocol (kept in
 // settings.json in the data folder), the ai/* requests of AiServiceClient (no language model: chat
 // echoes the prompt, downloads are simulated) and an error reply for every other command, which
-// also refuses every licence request.
+// also refuses every licence request. Models that can be downloaded are named in catalog.txt in the
+// data folder, one model id a line.
 using System.Collections.Concurrent;
 using System.Diagnostics;
 using System.IO.Pipes;
@@ -21,6 +22,7 @@ public sealed class CoreStandIn : IDisposable
 
     private readonly string _pipeName;
     private readonly string _settingsPath;
+    private readonly string _catalogPath;
     private readonly CancellationTokenSource _cts = new();
     private readonly Dictionary<string, JsonElement> _settings = new(StringComparer.OrdinalIgnoreCase);
     private readonly ConcurrentDictionary<string, Download> _downloads = new();
@@ -43,6 +45,7 @@ public sealed class CoreStandIn : IDisposable
         Directory.CreateDirectory(dataDir);
         _settingsPath = Path.Combine(dataDir, "settings.json");
         _modelsDir = Path.Combine(dataDir, "models");
+        _catalogPath = Path.Combine(dataDir, "catalog.txt");
         if (File.Exists(_settingsPath))
             foreach (var kv in JsonSerializer.Deserialize<Dictionary<string, JsonElement>>(File.ReadAllBytes(_settingsPath))!)
                 _settings[kv.Key] = kv.Value;
@@ -185,6 +188,12 @@ public sealed class CoreStandIn : IDisposable
             Id = d.Key, Name = d.Key, FileName = d.Key + ".gguf", Tier = tier, Status = AiModelStatus.Downloading,
             DownloadProgress = d.Value.Done * 100.0 / DownloadBytes,
         }));
+        // Catalog models that are neither on disk nor downloading can be downloaded.
+        var catalog = File.Exists(_catalogPath) ? File.ReadAllLines(_catalogPath).Select(l => l.Trim()) : [];
+        models.AddRange(catalog.Where(id => id.Length > 0).Distinct().Where(id => models.All(m => m.Id != id)).Select(id => new AiModelInfo
+        {
+            Id = id, Name = id, FileName = id + ".gguf", Tier = tier, Status = AiModelStatus.NotDownloaded,
+        }).ToList());
         return models;
     }
 
@@ -201,6 +210,7 @@ public sealed class CoreStandIn : IDisposable
         if (!file.Exists) return new { freedMb = 0UL };
         var freedMb = (ulong)file.Length / (1024 * 1024);
         file.Delete();
+        _downloads.TryRemove(modelId, out _);
         if (_selectedModel == modelId) _selectedModel = null;
         return new { freedMb };
     }

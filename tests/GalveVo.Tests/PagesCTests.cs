@@ -194,6 +194,37 @@ public class PagesCTests
     }
 
     [Fact]
+    public async Task P10_a_new_key_stays_pending_over_the_Cores_old_one_until_applied()
+    {
+        var host = new TestHost();
+        host.Core.On["GetSecureDnsStatusAsync"] = _ => new SecureDnsStatus
+        {
+            HasApiKey = true, MaskedApiKey = "old-••••1111", ProfileId = "old", AvailableProfiles = [new() { Id = "old", Name = "Old" }],
+        };
+        host.Core.On["GetDnsProfilesAsync"] = _ => Profiles();
+        host.Core.On["ApplySecureDnsAsync"] = _ => new SecureDnsActionResult { Success = true };
+        var vm = host.Get<DnsViewModel>();
+        await vm.RefreshStatusCommand.ExecuteAsync(null);
+
+        vm.ChangeApiKeyCommand.Execute(null);
+        vm.ApiKeyInput = "new-key-2222";
+        await vm.SaveApiKeyCommand.ExecuteAsync(null);
+        vm.SelectedProfile = vm.AvailableProfiles[1];
+        await vm.RefreshStatusCommand.ExecuteAsync(null);
+
+        Assert.Empty(host.Core.CallsTo("SwitchDnsProfileAsync"));
+        Assert.Equal("new-••••2222", vm.MaskedApiKey);
+        Assert.Equal(["p1", "p2"], vm.AvailableProfiles.Select(p => p.Id));
+        Assert.Equal("new-key-2222", host.Core.CallsTo("GetDnsProfilesAsync").Last()[0]);
+
+        await vm.ToggleDnsCommand.ExecuteAsync(null);
+        var config = (SecureDnsConfig)Assert.Single(host.Core.CallsTo("ApplySecureDnsAsync"))[0]!;
+        Assert.Equal(("new-key-2222", "p2"), (config.ApiKey, config.ProfileId));
+        await vm.RefreshStatusCommand.ExecuteAsync(null);
+        Assert.Equal("old-••••1111", vm.MaskedApiKey);
+    }
+
+    [Fact]
     public async Task P10_toggle_enables_with_a_config_from_the_options_and_server_then_disables()
     {
         var host = new TestHost();

@@ -16,10 +16,11 @@ namespace GalveVo.Tests;
 [Collection("MainToCorePipe")]
 public class PagesDTests
 {
-    private static CoreStandIn StartCore(out string modelsDir)
+    private static CoreStandIn StartCore(out string modelsDir, params string[] catalog)
     {
         var dataDir = Directory.CreateTempSubdirectory("svcore-").FullName;
         modelsDir = Directory.CreateDirectory(Path.Combine(dataDir, "models")).FullName;
+        File.WriteAllLines(Path.Combine(dataDir, "catalog.txt"), catalog);
         var core = new CoreStandIn(IpcTopology.MainToCorePipeName, dataDir);
         core.Start();
         return core;
@@ -79,13 +80,13 @@ public class PagesDTests
     {
         var host = new TestHost();
         host.Dialogs.On["ConfirmAsync"] = _ => true;
-        using var core = StartCore(out var modelsDir);
+        using var core = StartCore(out var modelsDir, "a", "b");
         File.WriteAllBytes(Path.Combine(modelsDir, "a.gguf"), new byte[16]);
         var vm = await LoadedAiPage(host);
         Assert.Equal("a", vm.ActiveModel?.Id);
 
-        var b = new AiModelInfo { Id = "b", Name = "b", FileName = "b.gguf", Tier = AiModelTiers.Low };
-        vm.Models.Add(b);
+        var b = Assert.Single(vm.Models, m => m.Id == "b");
+        Assert.Equal(2, vm.Models.Count);
         await vm.DownloadModelCommand.ExecuteAsync(b);
         await Until(() => b.Status == AiModelStatus.Downloaded);
         await vm.SelectModelCommand.ExecuteAsync(b);
@@ -94,18 +95,19 @@ public class PagesDTests
         await vm.DeleteModelCommand.ExecuteAsync(b);
         Assert.False(File.Exists(Path.Combine(modelsDir, "b.gguf")));
         Assert.Equal("a", vm.ActiveModel?.Id);
-        // The Core is switched to the model that takes over.
-        Assert.Contains(await host.Get<IAiService>().GetModelsAsync(AiModelTiers.Low), m => m.Id == "a" && m.Status == AiModelStatus.Active);
+        // The Core is switched to the model that takes over, and the deleted one can be downloaded again.
+        var ai = host.Get<IAiService>();
+        Assert.Contains((await ai.GetModelsAsync(AiModelTiers.Low))!, m => m.Id == "a" && m.Status == AiModelStatus.Active);
+        Assert.NotEqual(100, (await ai.GetDownloadStatusAsync("b"))?.Progress);
     }
 
     [Fact]
     public async Task P11_model_download_cancel()
     {
         var host = new TestHost();
-        using var core = StartCore(out var modelsDir);
+        using var core = StartCore(out var modelsDir, "c");
         var vm = await LoadedAiPage(host);
-        var c = new AiModelInfo { Id = "c", Name = "c", FileName = "c.gguf", Tier = AiModelTiers.Low };
-        vm.Models.Add(c);
+        var c = Assert.Single(vm.Models);
 
         await vm.DownloadModelCommand.ExecuteAsync(c);
         Assert.Equal(AiModelStatus.Downloading, c.Status);

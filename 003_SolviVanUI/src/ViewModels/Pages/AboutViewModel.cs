@@ -16,6 +16,7 @@ public partial class AboutViewModel : ObservableObject, IDisposable
    private readonly IClipboardService clipboard;
    private readonly ILicenseService? license;
    private readonly IDialogService dialogs;
+   private readonly IDispatcherService dispatcher;
 
    [ObservableProperty]
    public partial string AppTitle { get; set; } = "SolviVan";
@@ -63,11 +64,13 @@ public partial class AboutViewModel : ObservableObject, IDisposable
        ILocalizationService localization,
        IClipboardService clipboard,
        IDialogService dialogs,
+       IDispatcherService dispatcher,
        ILicenseService? license = null)
    {
       this.localization = localization ?? throw new ArgumentNullException(nameof(localization));
       this.clipboard = clipboard ?? throw new ArgumentNullException(nameof(clipboard));
       this.dialogs = dialogs ?? throw new ArgumentNullException(nameof(dialogs));
+      this.dispatcher = dispatcher;
       this.license = license;
 
       // Status labels come from localized resources, so the licence card is rebuilt whenever the
@@ -166,7 +169,8 @@ public partial class AboutViewModel : ObservableObject, IDisposable
       }
    }
 
-   private void OnLicenseStateChanged(object? sender, EventArgs e) => RefreshLicenseDisplay();
+   // The licence timer raises this off the UI thread; the card's bound properties are set on it.
+   private void OnLicenseStateChanged(object? sender, EventArgs e) => dispatcher.ExecuteOnUIThread(RefreshLicenseDisplay);
 
    private void OnLanguageChangedLocal(object? sender, EventArgs e) => RefreshLicenseDisplay();
 

@@ -984,8 +984,8 @@ namespace SolviVan.UI.ViewModels.Pages
                 description,
                 _localization.GetString("Ai.MigrateButton"),
                 _localization.GetString("Common.Cancel"),
-                ConfirmSeverity.Primary,
-                "Ai.StorageMigrationRollback");
+                null, null, ConfirmSeverity.Primary,
+                noteText: _localization.GetString("Ai.StorageMigrationRollback"));
             if (!confirmed)
             {
                 return;

@@ -27,8 +27,8 @@ public sealed partial class DnsViewModel : ObservableObject, INavigationAware, I
     private readonly ISettingsService _settings;
 
     private SecureDnsStatus? _status;
-    // The key entered on this page; it goes to the Core with the next apply. A key the Core
-    // already holds is never read back, only its masked form.
+    // The key entered on this page; it goes to the Core with the next apply and is pending until
+    // then. A key the Core already holds is never read back, only its masked form.
     private string? _apiKey;
     private bool _hasApiKey;
     private bool _isChangingApiKey;
@@ -163,9 +163,9 @@ public sealed partial class DnsViewModel : ObservableObject, INavigationAware, I
     partial void OnSelectedProfileChanged(DnsProfileItemModel? value)
     {
         // A selection made by the user is switched in the Core when the Core already holds a
-        // key; otherwise the profile goes with the next apply.
+        // key and none is pending; otherwise the profile goes with the next apply.
         if (_isSyncingProfiles || value is null || IsBusy) return;
-        if (_status?.HasApiKey != true || string.Equals(value.Id, _status.ProfileId, StringComparison.Ordinal)) return;
+        if (_status?.HasApiKey != true || !string.IsNullOrEmpty(_apiKey) || string.Equals(value.Id, _status.ProfileId, StringComparison.Ordinal)) return;
         _ = SwitchProfileAsync(value);
     }
 
@@ -238,8 +238,7 @@ public sealed partial class DnsViewModel : ObservableObject, INavigationAware, I
             // An active ultra-low connection moves to the new server right away.
             if (IsSecureDnsActive && IsCurrentProfileUltralow)
             {
-                var result = await _core.ApplySecureDnsAsync(BuildConfig());
-                ShowResult(result, "Dns.Status.Enabled", "Dns.Status.EnableFailed");
+                await ApplyAsync();
                 await LoadStatusAsync();
             }
         });
@@ -265,8 +264,7 @@ public sealed partial class DnsViewModel : ObservableObject, INavigationAware, I
             }
             else
             {
-                var result = await _core.ApplySecureDnsAsync(BuildConfig());
-                ShowResult(result, "Dns.Status.Enabled", "Dns.Status.EnableFailed");
+                await ApplyAsync();
             }
 
             await LoadStatusAsync();
@@ -306,6 +304,14 @@ public sealed partial class DnsViewModel : ObservableObject, INavigationAware, I
 
             await LoadStatusAsync();
         });
+    }
+
+    private async Task ApplyAsync()
+    {
+        var result = await _core.ApplySecureDnsAsync(BuildConfig());
+        ShowResult(result, "Dns.Status.Enabled", "Dns.Status.EnableFailed");
+        // Once applied, the page's key is the one the Core holds.
+        if (result?.Success == true) _apiKey = null;
     }
 
     private async Task SwitchProfileAsync(DnsProfileItemModel profile)
@@ -363,7 +369,8 @@ public sealed partial class DnsViewModel : ObservableObject, INavigationAware, I
         ProfileName = status.ProfileName;
 
         _hasApiKey = status.HasApiKey || !string.IsNullOrEmpty(_apiKey);
-        MaskedApiKey = !string.IsNullOrEmpty(status.MaskedApiKey) ? status.MaskedApiKey : MaskKey(_apiKey);
+        // A pending key stands before the Core's: its mask and its profiles are shown.
+        MaskedApiKey = string.IsNullOrEmpty(_apiKey) ? status.MaskedApiKey : MaskKey(_apiKey);
 
         if (status.IsEnabled)
         {
@@ -375,7 +382,7 @@ public sealed partial class DnsViewModel : ObservableObject, INavigationAware, I
 
         await RememberAccountEndpointsAsync(status);
 
-        var profiles = status.AvailableProfiles;
+        var profiles = string.IsNullOrEmpty(_apiKey) ? status.AvailableProfiles : new List<DnsProfileSummary>();
         if (profiles.Count == 0 && _hasApiKey)
             profiles = await _core.GetDnsProfilesAsync(_apiKey) ?? new List<DnsProfileSummary>();
         SyncProfiles(profiles, status.ProfileId);

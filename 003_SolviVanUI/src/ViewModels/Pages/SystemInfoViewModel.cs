@@ -1,5 +1,6 @@
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
+using Microsoft.Win32;
 using SolviVan.UI.Native.Models;
 using SolviVan.UI.Services;
 using System;
@@ -287,13 +288,25 @@ public sealed partial class SystemInfoViewModel : ObservableObject, IDisposable
         OsName = RuntimeInformation.OSDescription;
         OsArchitecture = RuntimeInformation.OSArchitecture.ToString();
         OsBuild = Environment.OSVersion.Version.Build.ToString();
-        OsDisplayVersion = Environment.OSVersion.Version.ToString();
 
         if (!_hardwareLoaded) GpuName = unavailable;
-        BiosVersion = unavailable;
-        Motherboard = unavailable;
-        DeviceModel = unavailable;
-        InstallDate = unavailable;
+        OsDisplayVersion = BiosVersion = Motherboard = DeviceModel = InstallDate = unavailable;
+        if (!OperatingSystem.IsWindows()) return;
+
+        // Firmware and install facts as Windows keeps them in HKLM; a missing value stays unavailable.
+        using var bios = Registry.LocalMachine.OpenSubKey(@"HARDWARE\DESCRIPTION\System\BIOS");
+        using var os = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\Windows NT\CurrentVersion");
+        string Read(RegistryKey? key, params string[] names)
+        {
+            var parts = names.Select(n => key?.GetValue(n)?.ToString()?.Trim()).Where(v => !string.IsNullOrEmpty(v)).ToArray();
+            return parts.Length == 0 ? unavailable : string.Join(" ", parts);
+        }
+        BiosVersion = Read(bios, "BIOSVersion");
+        Motherboard = Read(bios, "BaseBoardManufacturer", "BaseBoardProduct");
+        DeviceModel = Read(bios, "SystemManufacturer", "SystemProductName");
+        OsDisplayVersion = Read(os, "DisplayVersion");
+        if (os?.GetValue("InstallDate") is int seconds)
+            InstallDate = DateTimeOffset.FromUnixTimeSeconds((uint)seconds).LocalDateTime.ToString("d");
     }
 
     /// <summary>
