@@ -19,8 +19,6 @@ public sealed class MelvotroIpcClient : IDisposable
     private static readonly JsonSerializerOptions ReadOptions = new() { PropertyNameCaseInsensitive = true };
 
     private readonly string _pipeName;
-    /// <summary>Opaque tag given by the caller; kept as given.</summary>
-    private readonly string _clientTag;
     private readonly SemaphoreSlim _connectLock = new(1, 1);
     private readonly SemaphoreSlim _writeLock = new(1, 1);
     private readonly CancellationTokenSource _cts = new();
@@ -29,10 +27,10 @@ public sealed class MelvotroIpcClient : IDisposable
 
     private sealed record Pending(Channel<IpcResponseEnvelope> Replies, NamedPipeClientStream Pipe);
 
+    /// <summary>The second argument is an opaque tag of the caller's; nothing here reads it.</summary>
     public MelvotroIpcClient(string pipeName, string second)
     {
         _pipeName = pipeName;
-        _clientTag = second;
     }
 
     /// <summary>

@@ -1,5 +1,5 @@
-// Stand-in for the WinUIEx library (not served by NuGet here): only the members SolviVan's
-// MainWindow uses, implemented over WinUI's own Window and AppWindow.
+// Stand-in for the WinUIEx library (not served by NuGet here): its WindowEx base class over WinUI's
+// own Window, with no members of its own, since MainWindow uses none beyond Window's.
 using Microsoft.UI.Xaml;
 
 namespace WinUIEx;

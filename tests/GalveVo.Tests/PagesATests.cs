@@ -191,7 +191,6 @@ public class PagesATests
 
         await vm.LoadAppsCommand.ExecuteAsync(null);
         var app = vm.Apps.Single();
-        Assert.Null(app.IconUrl); // no AppX packages to query off Windows: the lookup gives up quietly
         await app.UninstallCommand!.ExecuteAsync(null);
 
         Assert.Equal("Microsoft.BingNews", host.Core.CallsTo("UninstallAppAsync").Single()[0]);

@@ -1,5 +1,6 @@
 using SolviVan.Contracts;
 using SolviVan.Contracts.Ipc;
+using SolviVan.Contracts.Settings;
 using SolviVan.CoreService;
 using SolviVan.UI.Models;
 using SolviVan.UI.Native.Models;
@@ -178,9 +179,10 @@ public class PagesDTests
         vm.IsStartWithWin = true;
         vm.IsViewAtBoot = false;
 
-        Assert.Equal(true, host.Settings.Values["StartWithWindows.Enabled"]);
-        Assert.Equal(true, host.Settings.Values["StartWithWindows.Registered"]);
-        Assert.Equal(false, host.Settings.Values["StartWithWindows.ViewAtBoot"]);
+        // The keys App.OnLaunched reads at start.
+        Assert.Equal(true, host.Settings.Values[SettingsKeys.StartCoreWithApp]);
+        Assert.Equal(true, host.Settings.Values[SettingsKeys.AppStartCore]);
+        Assert.Equal(false, host.Settings.Values[SettingsKeys.MinimizeOnStart]);
     }
 
     [Fact]

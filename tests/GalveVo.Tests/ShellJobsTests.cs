@@ -97,26 +97,32 @@ public class ShellJobsTests
     {
         await using var api = MelvotroApiStandIn.Start("http://127.0.0.1:0");
         Environment.SetEnvironmentVariable(MelvotroEnvironment.ApiBaseUri, api.BaseAddress.ToString());
-        const string key = "PRO-TEST-REFUSED-0000";
+        try
+        {
+            const string key = "PRO-TEST-REFUSED-0000";
 
-        var host = new TestHost();
-        var licence = host.Get<ILicenseService>();
-        var (success, message) = await licence.ActivateAsync(key);
-        Assert.False(success);
-        Assert.Equal("License key not found or revoked.", message);
-        Assert.False(licence.IsActivated);
+            var host = new TestHost();
+            var licence = host.Get<ILicenseService>();
+            var (success, message) = await licence.ActivateAsync(key);
+            Assert.False(success);
+            Assert.Equal("License key not found or revoked.", message);
+            Assert.False(licence.IsActivated);
 
-        // A licence stored earlier is verified at start; the server's not-found clears it.
-        var hwid = DeviceInfoHelper.GetHardwareId();
-        SecureLicenseStore.SaveLicense(key, "{}", "c2ln", hwid);
-        host = new TestHost();
-        host.Settings.Values["license_is_active"] = true;
-        licence = host.Get<ILicenseService>();
-        await licence.InitializeAsync();
-        Assert.Null(SecureLicenseStore.LoadLicense());
-        Assert.False(licence.IsActivated);
-        Assert.Equal(false, host.Settings.Values["license_is_active"]);
-        Environment.SetEnvironmentVariable(MelvotroEnvironment.ApiBaseUri, null);
+            // A licence stored earlier is verified at start; the server's not-found clears it.
+            var hwid = DeviceInfoHelper.GetHardwareId();
+            SecureLicenseStore.SaveLicense(key, "{}", "c2ln", hwid);
+            host = new TestHost();
+            host.Settings.Values["license_is_active"] = true;
+            licence = host.Get<ILicenseService>();
+            await licence.InitializeAsync();
+            Assert.Null(SecureLicenseStore.LoadLicense());
+            Assert.False(licence.IsActivated);
+            Assert.Equal(false, host.Settings.Values["license_is_active"]);
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable(MelvotroEnvironment.ApiBaseUri, null);
+        }
     }
 
     [Fact]

@@ -10,25 +10,16 @@ public class SettingsClientTests
         Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "SolviVan", "settings.json");
 
     [Fact]
-    public void ValueSetIsReadBackFromTheCore()
-    {
-        using var core = new TestCore();
-        using var ipc = core.Client();
-        Assert.True(new SettingsClient(ipc).SetValue("Theme", "Dark"));
-        File.Delete(LocalCache);
-
-        Assert.Equal("Dark", new SettingsClient(ipc).GetValue<string>("Theme"));
-    }
-
-    [Fact]
     public async Task PatchThenReset()
     {
         using var core = new TestCore();
         using var ipc = core.Client();
         var settings = new SettingsClient(ipc);
+        Assert.True(settings.SetValue("Theme", "Dark"));
         Assert.True(settings.SetValues(new Dictionary<string, object?> { ["Volume"] = 7, ["Language"] = "de" }));
         File.Delete(LocalCache);
         var fresh = new SettingsClient(ipc);
+        Assert.Equal("Dark", fresh.GetValue<string>("Theme"));
         Assert.Equal(7, fresh.GetValue<int>("Volume"));
         Assert.Equal("de", fresh.GetValue<string>("Language"));
 

@@ -2,7 +2,7 @@ using System.Text.Json.Serialization;
 
 namespace SolviVan.UI.Models;
 
-/// <summary>The vendor API's reply wrapper: status "success" or "error", a message and the data.</summary>
+/// <summary>The vendor API's reply wrapper: status "ok" on success (else an error status such as "not_found"), a message and the data.</summary>
 public sealed class ApiEnvelope<T>
 {
     public string? Status { get; set; }

@@ -81,8 +81,6 @@ public static class LocalizationKeys
     public const string OptP23StatusLoadFailed = "OptP23StatusLoadFailed";
     public const string OptP23StatusLoaded = "OptP23StatusLoaded";
     public const string OptP23StatusReady = "OptP23StatusReady";
-    public const string OptP23StatusRunning = "Running";
-    public const string OptP23StatusStopped = "Stopped";
     public const string OptP23StatusToggleFailed = "OptP23StatusToggleFailed";
     public const string OptP23StatusToggleSuccess = "OptP23StatusToggleSuccess";
     public const string OptP23StatusToggling = "OptP23StatusToggling";

@@ -6,9 +6,3 @@ public static class SettingsDefaults
     /// <summary>Marks a saved window placement; "Default" means none was saved.</summary>
     public const string WindowPlacement = "Saved";
 }
-
-/// <summary>Glyphs of the settings page's confirmation dialogs.</summary>
-public static class LogChannels
-{
-    public const string Settings = "\uE713";
-}
