@@ -175,25 +175,20 @@ public sealed class CoreStandIn : IDisposable
 
     private List<AiModelInfo> Models(string tier)
     {
+        AiModelInfo Model(string id, AiModelStatus status, long sizeMb = 0, double progress = 0) => new()
+        {
+            Id = id, Name = id, FileName = id + ".gguf", Tier = tier, Status = status, FileSizeMb = sizeMb, DownloadProgress = progress,
+        };
         var models = (Directory.Exists(_modelsDir) ? Directory.GetFiles(_modelsDir, "*.gguf") : [])
             .Select(f => Path.GetFileNameWithoutExtension(f))
-            .Select(id => new AiModelInfo
-            {
-                Id = id, Name = id, FileName = id + ".gguf", Tier = tier,
-                FileSizeMb = new FileInfo(ModelPath(id)).Length / (1024 * 1024),
-                Status = id == _selectedModel ? AiModelStatus.Active : AiModelStatus.Downloaded,
-            }).ToList();
-        models.AddRange(_downloads.Where(d => !d.Value.Finished).Select(d => new AiModelInfo
-        {
-            Id = d.Key, Name = d.Key, FileName = d.Key + ".gguf", Tier = tier, Status = AiModelStatus.Downloading,
-            DownloadProgress = d.Value.Done * 100.0 / DownloadBytes,
-        }));
+            .Select(id => Model(id, id == _selectedModel ? AiModelStatus.Active : AiModelStatus.Downloaded, new FileInfo(ModelPath(id)).Length / (1024 * 1024)))
+            .ToList();
+        models.AddRange(_downloads.Where(d => !d.Value.Finished)
+            .Select(d => Model(d.Key, AiModelStatus.Downloading, progress: d.Value.Done * 100.0 / DownloadBytes)));
         // Catalog models that are neither on disk nor downloading can be downloaded.
         var catalog = File.Exists(_catalogPath) ? File.ReadAllLines(_catalogPath).Select(l => l.Trim()) : [];
-        models.AddRange(catalog.Where(id => id.Length > 0).Distinct().Where(id => models.All(m => m.Id != id)).Select(id => new AiModelInfo
-        {
-            Id = id, Name = id, FileName = id + ".gguf", Tier = tier, Status = AiModelStatus.NotDownloaded,
-        }).ToList());
+        models.AddRange(catalog.Where(id => id.Length > 0).Distinct().Where(id => models.All(m => m.Id != id))
+            .Select(id => Model(id, AiModelStatus.NotDownloaded)).ToList());
         return models;
     }
 

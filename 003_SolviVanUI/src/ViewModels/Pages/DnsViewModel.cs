@@ -30,6 +30,7 @@ public sealed partial class DnsViewModel : ObservableObject, INavigationAware, I
     // The key entered on this page; it goes to the Core with the next apply and is pending until
     // then. A key the Core already holds is never read back, only its masked form.
     private string? _apiKey;
+    private bool HasPendingKey => !string.IsNullOrEmpty(_apiKey);
     private bool _hasApiKey;
     private bool _isChangingApiKey;
     // Set while profiles or the selection are filled from the Core, so the selection handler
@@ -165,7 +166,7 @@ public sealed partial class DnsViewModel : ObservableObject, INavigationAware, I
         // A selection made by the user is switched in the Core when the Core already holds a
         // key and none is pending; otherwise the profile goes with the next apply.
         if (_isSyncingProfiles || value is null || IsBusy) return;
-        if (_status?.HasApiKey != true || !string.IsNullOrEmpty(_apiKey) || string.Equals(value.Id, _status.ProfileId, StringComparison.Ordinal)) return;
+        if (_status?.HasApiKey != true || HasPendingKey || string.Equals(value.Id, _status.ProfileId, StringComparison.Ordinal)) return;
         _ = SwitchProfileAsync(value);
     }
 
@@ -368,9 +369,9 @@ public sealed partial class DnsViewModel : ObservableObject, INavigationAware, I
             : _localization.GetString("Dns.NoActiveAdapters");
         ProfileName = status.ProfileName;
 
-        _hasApiKey = status.HasApiKey || !string.IsNullOrEmpty(_apiKey);
+        _hasApiKey = status.HasApiKey || HasPendingKey;
         // A pending key stands before the Core's: its mask and its profiles are shown.
-        MaskedApiKey = string.IsNullOrEmpty(_apiKey) ? status.MaskedApiKey : MaskKey(_apiKey);
+        MaskedApiKey = HasPendingKey ? MaskKey(_apiKey) : status.MaskedApiKey;
 
         if (status.IsEnabled)
         {
@@ -382,7 +383,7 @@ public sealed partial class DnsViewModel : ObservableObject, INavigationAware, I
 
         await RememberAccountEndpointsAsync(status);
 
-        var profiles = string.IsNullOrEmpty(_apiKey) ? status.AvailableProfiles : new List<DnsProfileSummary>();
+        var profiles = HasPendingKey ? new List<DnsProfileSummary>() : status.AvailableProfiles;
         if (profiles.Count == 0 && _hasApiKey)
             profiles = await _core.GetDnsProfilesAsync(_apiKey) ?? new List<DnsProfileSummary>();
         SyncProfiles(profiles, status.ProfileId);
