@@ -109,9 +109,13 @@ public class PagesDTests
         using var core = StartCore(out var modelsDir, "c");
         var vm = await LoadedAiPage(host);
         var c = Assert.Single(vm.Models);
+        var changed = new System.Collections.Concurrent.ConcurrentQueue<string?>();
+        c.PropertyChanged += (_, e) => changed.Enqueue(e.PropertyName);
 
         await vm.DownloadModelCommand.ExecuteAsync(c);
         Assert.Equal(AiModelStatus.Downloading, c.Status);
+        Assert.Contains(nameof(AiModelInfo.CanCancel), changed);
+        Assert.Contains(nameof(AiModelInfo.StatusKey), changed);
         await vm.CancelDownloadCommand.ExecuteAsync(c);
 
         Assert.Equal(AiModelStatus.NotDownloaded, c.Status);

@@ -61,8 +61,8 @@ public class AiModelInfo : ObservableObject
             {
                 OnPropertyChanged(nameof(StatusText));
                 OnPropertyChanged(nameof(IsDownloading));
-                // CanCancel and StatusKey also depend on Status but are not raised here, so
-                // bindings to them do not refresh on a change.
+                OnPropertyChanged(nameof(CanCancel));
+                OnPropertyChanged(nameof(StatusKey));
                 OnPropertyChanged(nameof(CanActivate));
                 OnPropertyChanged(nameof(IsActive));
                 OnPropertyChanged(nameof(CanDownload));

@@ -62,8 +62,9 @@ public partial class BloatwareApp : ObservableObject
 
     public void Localize(ILocalizationService localization)
     {
-        // Dots become underscores, so "apps.weather" is looked up as "apps_weather"; a null key
-        // becomes an empty lookup key.
+        // Dots become underscores, so "apps.weather" is looked up as "apps_weather"; without a key
+        // the description the backend sent stays.
+        if (string.IsNullOrEmpty(DescriptionKey)) return;
         var key = (DescriptionKey ?? string.Empty).Replace('.', '_');
         Description = localization.GetString(key);
         // Description is a plain auto-property that raises no change event, so the notification
