@@ -20,6 +20,8 @@ public class AiServiceClientTests
         Assert.True(await ai.IsAiRunningAsync());
         Assert.True(await ai.StopAiAsync());
         Assert.False(await ai.IsAiRunningAsync());
+        // A request that never reaches the Core is no selection.
+        Assert.False(await ai.SelectModelAsync("a", new CancellationToken(canceled: true)));
     }
 
     [Fact]

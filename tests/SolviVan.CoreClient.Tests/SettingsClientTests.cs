@@ -22,6 +22,8 @@ public class SettingsClientTests
         Assert.Equal("Dark", fresh.GetValue<string>("Theme"));
         Assert.Equal(7, fresh.GetValue<int>("Volume"));
         Assert.Equal("de", fresh.GetValue<string>("Language"));
+        // A patch that never reaches the Core is not reported as saved.
+        Assert.False(await settings.SetValuesAsync(new Dictionary<string, object?> { ["Theme"] = "Light" }, new CancellationToken(canceled: true)));
 
         await settings.ResetAsync();
 

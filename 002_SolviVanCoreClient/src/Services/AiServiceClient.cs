@@ -139,7 +139,7 @@ public sealed partial class AiServiceClient : IAiService, IDisposable
                 "ai/select_model", new Dictionary<string, object> { ["modelId"] = modelId },
                 TimeSpan.FromSeconds(5), ct).ConfigureAwait(false);
         }
-        catch { return true; }
+        catch { return false; }
     }
 
     public async Task<ulong> DeleteModelAsync(string modelId, CancellationToken ct = default)
@@ -306,7 +306,7 @@ public sealed partial class AiServiceClient : IAiService, IDisposable
                 TimeSpan.FromSeconds(3),
                 ct).ConfigureAwait(false);
         }
-        catch { return true; }
+        catch { return false; }
     }
 
     public async Task<string> GetModelsDirectoryAsync(CancellationToken ct = default)

@@ -275,7 +275,7 @@ public class SettingsClient : ISettingsService, IDisposable
 
             return true;
         }
-        catch { return true; }
+        catch { return false; }
     }
 
     public async Task ResetAsync(CancellationToken ct = default)
