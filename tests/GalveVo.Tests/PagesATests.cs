@@ -185,15 +185,19 @@ public class PagesATests
     {
         var host = new TestHost();
         host.Core.On["GetDebloatAppsAsync"] = _ => new List<BloatwareApp> { new() { PackageName = "Microsoft.BingNews", DisplayName = "News", IsInstalled = true } };
-        host.Core.On["UninstallAppAsync"] = _ => true;
+        host.Core.On["UninstallAppAsync"] = _ => throw new InvalidOperationException("package in use");
         host.Dialogs.On["ConfirmAsync"] = _ => true;
         var vm = host.Get<DebloaterViewModel>();
 
         await vm.LoadAppsCommand.ExecuteAsync(null);
         var app = vm.Apps.Single();
         await app.UninstallCommand!.ExecuteAsync(null);
+        Assert.True(app.IsInstalled);
+        Assert.Equal(Strings.Debloater_StatusFailed + "|News", vm.StatusMessage);
 
-        Assert.Equal("Microsoft.BingNews", host.Core.CallsTo("UninstallAppAsync").Single()[0]);
+        host.Core.On["UninstallAppAsync"] = _ => true;
+        await app.UninstallCommand!.ExecuteAsync(null);
+        Assert.Equal("Microsoft.BingNews", host.Core.CallsTo("UninstallAppAsync").Last()[0]);
         Assert.False(app.IsInstalled);
         Assert.Equal(Strings.Debloater_StatusSuccess + "|News", vm.StatusMessage);
     }

@@ -108,6 +108,16 @@ public class PagesBTests
 
         Assert.Equal(["VideoLAN.VLC"], host.Core.CallsTo("InstallSoftwarePackageAsync").Single());
         Assert.True(vlc.IsInstalled);
+
+        // A bulk install the Core fails on frees the row and the page again.
+        host.Dialogs.On["ConfirmAsync"] = _ => true;
+        host.Core.On["InstallSoftwarePackageAsync"] = _ => throw new InvalidOperationException("winget failed");
+        var firefox = vm.AllApps[0];
+        firefox.IsSelected = true;
+        await vm.InstallSelectedCommand.ExecuteAsync(null);
+        Assert.False(firefox.IsInstalling);
+        Assert.False(vm.IsOperating);
+        Assert.Equal("StatusInstallCompleted|0|1", vm.StatusMessage);
     }
 
     [Fact]
@@ -155,17 +165,28 @@ public class PagesBTests
     public async Task P7_Privacy_navigation_opens_Debloater_tab_and_uninstalls_one_package()
     {
         var host = Confirming();
-        host.Core.On["GetDebloatAppsAsync"] = _ => new List<BloatwareApp> { new() { PackageName = "Microsoft.BingWeather", DisplayName = "Weather", IsInstalled = true } };
-        host.Core.On["UninstallAppAsync"] = _ => true;
+        host.Core.On["GetDebloatAppsAsync"] = _ => new List<BloatwareApp>
+        {
+            new() { PackageName = "Microsoft.BingWeather", DisplayName = "Weather", IsInstalled = true },
+            new() { PackageName = "Microsoft.ZuneMusic", DisplayName = "Music", IsInstalled = true },
+        };
+        host.Core.On["UninstallAppAsync"] = a => a[0] is "Microsoft.BingWeather" ? true : throw new InvalidOperationException("package in use");
         var vm = host.Get<AppHubViewModel>();
 
         vm.OnNavigatedTo(NavigationDestination.Debloater);
         Assert.True(vm.IsDebloaterTabSelected);
-        await TestEnvironment.Until(() => vm.BloatwareApps.Count == 1);
+        await TestEnvironment.Until(() => vm.BloatwareApps.Count == 2);
 
         var app = vm.BloatwareApps[0];
         await app.UninstallCommand!.ExecuteAsync(null);
         Assert.Equal(["Microsoft.BingWeather"], host.Core.CallsTo("UninstallAppAsync").Single());
         Assert.False(app.IsInstalled);
+
+        // A removal the Core fails on is reported on the tab.
+        var music = vm.BloatwareApps[1];
+        await music.UninstallCommand!.ExecuteAsync(null);
+        Assert.True(music.IsInstalled);
+        Assert.False(music.IsBusy);
+        Assert.Equal("StatusPackageRemoveFailed|Music", vm.BloatwareStatusMessage);
     }
 }

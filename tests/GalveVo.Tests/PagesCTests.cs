@@ -87,19 +87,35 @@ public class PagesCTests
         {
             host.FilePicker.On["PickFileAsync"] = _ => path;
             host.Dialogs.On["ConfirmAsync"] = _ => true;
-            host.Core.On["ShredFileAsync"] = _ => true;
+            host.Core.On["ShredFileAsync"] = _ => throw new IOException("file in use");
             var vm = host.Get<SystemToolsViewModel>();
 
             await vm.PickFileCommand.ExecuteAsync(null);
             await vm.ShredFileCommand.ExecuteAsync(null);
+            Assert.Equal("SystemPage.StatusShredFailed", vm.StatusMessage);
+            Assert.Equal(path, vm.FileToShredPath);
 
-            Assert.Equal(path, Assert.Single(host.Core.CallsTo("ShredFileAsync"))[0]);
+            host.Core.On["ShredFileAsync"] = _ => true;
+            await vm.ShredFileCommand.ExecuteAsync(null);
+            Assert.Equal(path, host.Core.CallsTo("ShredFileAsync").Last()[0]);
             Assert.Empty(vm.FileToShredPath);
         }
         finally
         {
             File.Delete(path);
         }
+    }
+
+    [Fact]
+    public async Task P8_diagnostic_report_the_Core_fails_to_make_shows_as_a_failed_save()
+    {
+        var host = new TestHost();
+        host.Core.On["GenerateDiagnosticReportAsync"] = _ => throw new InvalidOperationException("engine error");
+        var vm = host.Get<SystemToolsViewModel>();
+
+        await vm.ExportDiagnosticReportCommand.ExecuteAsync(null);
+
+        Assert.Equal("SystemPage.StatusDiagSaveFailed|engine error", vm.StatusMessage);
     }
 
     // --- P9 System info ---

@@ -100,6 +100,11 @@ public class PagesDTests
         var ai = host.Get<IAiService>();
         Assert.Contains((await ai.GetModelsAsync(AiModelTiers.Low))!, m => m.Id == "a" && m.Status == AiModelStatus.Active);
         Assert.NotEqual(100, (await ai.GetDownloadStatusAsync("b"))?.Progress);
+
+        // A second download is polled as well, once the first one's polling (every 500 ms) has ended.
+        await Task.Delay(1200);
+        await vm.DownloadModelCommand.ExecuteAsync(b);
+        await Until(() => b.Status == AiModelStatus.Downloaded);
     }
 
     [Fact]

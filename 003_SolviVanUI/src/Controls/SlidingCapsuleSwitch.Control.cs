@@ -234,8 +234,9 @@ public sealed partial class SlidingCapsuleSwitch
             {
                 // Remove existing label
                 ui.Label = null;
-                // Setting Content to the bare icon pulls it out of the old StackPanel; with no
-                // icon the button is left empty.
+                // The icon leaves the old StackPanel first, because an element can have only one
+                // parent; with no icon the button is left empty.
+                (ui.Button.Content as Panel)?.Children.Remove(ui.Icon);
                 ui.Button.Content = ui.Icon; // Revert to icon-only
             }
         }
@@ -275,9 +276,9 @@ public sealed partial class SlidingCapsuleSwitch
                 HorizontalAlignment = HorizontalAlignment.Center,
                 VerticalAlignment = VerticalAlignment.Center,
             };
-            // The icon may currently be the button's direct content; adding it to the panel first
-            // and only then replacing Content relies on the framework detaching it, because an
-            // element can have only one parent.
+            // The icon is the button's direct content here; it is detached before it joins the
+            // panel, because an element can have only one parent.
+            ui.Button.Content = null;
             stackPanel.Children.Add(ui.Icon);
             stackPanel.Children.Add(ui.Label);
             ui.Button.Content = stackPanel;
@@ -315,6 +316,7 @@ public sealed partial class SlidingCapsuleSwitch
             else if (ui.Label != null)
             {
                 ui.Label = null;
+                (ui.Button.Content as Panel)?.Children.Remove(ui.Icon);
                 ui.Button.Content = ui.Icon;
             }
             ApplyItemLayout();
@@ -1015,6 +1017,9 @@ public sealed partial class SlidingCapsuleSwitch
                     Storyboard.SetTarget(widthAnimation, PART_Pill);
                     Storyboard.SetTargetProperty(widthAnimation, nameof(FrameworkElement.Width));
                     widthStoryboard.Children.Add(widthAnimation);
+                    // A storyboard holds its end value over later local writes: the end value
+                    // becomes the local one and the storyboard lets go.
+                    widthStoryboard.Completed += (_, _) => { PART_Pill.Width = targetWidth; widthStoryboard.Stop(); };
                     widthStoryboard.Begin();
                 }
             }
@@ -1044,6 +1049,7 @@ public sealed partial class SlidingCapsuleSwitch
         Storyboard.SetTarget(animTranslate, PartPillTransform);
         Storyboard.SetTargetProperty(animTranslate, nameof(TranslateTransform.X));
         storyboard.Children.Add(animTranslate);
+        storyboard.Completed += (_, _) => { PartPillTransform.X = targetX; storyboard.Stop(); };
         storyboard.Begin();
     }
 

@@ -308,7 +308,7 @@ public sealed partial class AppearanceService : IAppearanceService
 
         private void OnRootLoaded_Fade(object sender, RoutedEventArgs e)
         {
-            // The handler unsubscribes itself, so it runs at most once per session.
+            // The handler unsubscribes itself, so it runs once per load it was hooked for.
             _rootElement.Loaded -= OnRootLoaded_Fade;
             // The mode may have changed back to Default, or the session may have been disposed,
             // between attach and load, so this is checked again.
@@ -525,8 +525,11 @@ public sealed partial class AppearanceService : IAppearanceService
                     else
                     {
                         // Root not loaded, keep solid layer visible with the theme background
+                        // until the root loads.
                         _solidBackgroundLayer.Visibility = Visibility.Visible;
                         _solidBackgroundLayer.Background = _service.GetThemeBackgroundBrush(isDark ? DarkThemeKey : LightThemeKey);
+                        _rootElement.Loaded -= OnRootLoaded_Fade;
+                        _rootElement.Loaded += OnRootLoaded_Fade;
                     }
                 }
             }

@@ -198,7 +198,7 @@ public sealed class DialogService : IDialogService
         // This falls back only to the injected localization service, not the container, so without
         // injection the hardcoded text is used.
         string close = closeButtonText
-            ?? (_loc?.GetString(LocalizationKeys.DialogCancel) ?? "Cerrar");
+            ?? (_loc?.GetString(LocalizationKeys.DialogClose) ?? "Cerrar");
 
         var options = new ConfirmDialogOptions
         {

@@ -450,6 +450,8 @@ public sealed class MelvotroApiClient : IMelvotroApiClient
             return (message, status);
         }
         catch (JsonException) { }
+        // A body that is not an object, or a detail item that is not a string.
+        catch (InvalidOperationException) { }
         return (null, null);
     }
 

@@ -64,6 +64,7 @@ public static class LocalizationKeys
     public const string Day_Tuesday = "Day_Tuesday";
     public const string Day_Wednesday = "Day_Wednesday";
     public const string DialogCancel = "DialogCancel";
+    public const string DialogClose = "DialogClose";
     public const string DialogKeepForNow = "DialogKeepForNow";
     public const string DialogTitleCleanConfirmation = "\uEA99";
     public const string DialogTrialWhatYouGet = "DialogTrialWhatYouGet";

@@ -213,13 +213,20 @@ public partial class AboutViewModel : ObservableObject, IDisposable
       }
    }
 
+   private int _statusClearVersion;
+
    private async Task ClearStatusMessageAsync()
    {
-      // Delay is 4000 ms. A second copy within that window starts another timer, so the earlier
-      // timer can hide the newer message before its own four seconds are up.
+      // Delay is 4000 ms. Only the newest timer clears, on the UI thread, so a second copy within
+      // that window keeps its message for its own four seconds.
+      var version = Interlocked.Increment(ref _statusClearVersion);
       await Task.Delay(4000);
-      HasStatusMessage = false;
-      StatusMessage = string.Empty;
+      if (version != Volatile.Read(ref _statusClearVersion)) return;
+      dispatcher.ExecuteOnUIThread(() =>
+      {
+         HasStatusMessage = false;
+         StatusMessage = string.Empty;
+      });
    }
 
    [RelayCommand]
@@ -264,7 +271,6 @@ public partial class AboutViewModel : ObservableObject, IDisposable
             System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo
             {
                FileName = path,
-               Arguments = "\"" + path + "\"",
                UseShellExecute = true,
             });
             return;

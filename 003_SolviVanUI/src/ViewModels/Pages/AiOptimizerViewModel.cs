@@ -385,8 +385,8 @@ namespace SolviVan.UI.ViewModels.Pages
                     }
                 }
 
-                string gpu = string.IsNullOrEmpty(hardware.GpuName) ? "Ai.TierNoGpu" : hardware.GpuName;
-                HardwareSummaryText = $"Ai.TotalRamLabel {TotalRamGb:F0} GB · {gpu} · Backend: {hardware.DetectedBackend}";
+                string gpu = string.IsNullOrEmpty(hardware.GpuName) ? _localization.GetString("Ai.TierNoGpu") : hardware.GpuName;
+                HardwareSummaryText = $"{_localization.GetString("Ai.TotalRamLabel")} {TotalRamGb:F0} GB · {gpu} · Backend: {hardware.DetectedBackend}";
 
                 OnPropertyChanged(nameof(ActiveModelSummary));
                 OnPropertyChanged(nameof(HasRamWarning));
@@ -403,7 +403,7 @@ namespace SolviVan.UI.ViewModels.Pages
             }
             catch (Exception)
             {
-                HardwareSummaryText = "Ai.HardwareCached";
+                HardwareSummaryText = _localization.GetString("Ai.HardwareCached");
                 InitializeChatIfNeeded();
             }
         }
@@ -434,7 +434,10 @@ namespace SolviVan.UI.ViewModels.Pages
                 return;
             }
 
+            // A real change has been saved and applied by OnIsAiEnabledChanged already.
+            var changed = IsAiEnabled != enabled;
             IsAiEnabled = enabled;
+            if (changed) return;
             _settings?.SetValue(ProductAnchors.AiMasterToggleStateKey, enabled);
 
             if (enabled)
@@ -687,13 +690,14 @@ namespace SolviVan.UI.ViewModels.Pages
         private void StartDownloadPollingIfNeeded()
         {
             // Only one polling loop runs at a time. A new one starts only when there is no source
-            // yet or the previous one was cancelled.
+            // yet or the previous one was cancelled; a loop that ends by itself cancels its source.
             if (_downloadPollingCts != null && !_downloadPollingCts.IsCancellationRequested)
                 return;
 
             _downloadPollingCts = new CancellationTokenSource();
+            var source = _downloadPollingCts;
             var token = _downloadPollingCts.Token;
-            _ = Task.Run(() => PollDownloadStatusAsync(token), token);
+            _ = Task.Run(async () => { await PollDownloadStatusAsync(token); source.Cancel(); }, token);
         }
 
         [RelayCommand]
@@ -755,7 +759,7 @@ namespace SolviVan.UI.ViewModels.Pages
             {
                 bool anyDownloading = false;
 
-                foreach (var model in Models)
+                foreach (var model in Models.ToList())
                 {
                     if (model.Status != AiModelStatus.Downloading)
                         continue;

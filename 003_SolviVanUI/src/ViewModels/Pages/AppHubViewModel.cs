@@ -446,7 +446,10 @@ public partial class AppHubViewModel : ObservableObject, INavigationAware, IDisp
         {
             app.IsInstalling = true;
             StatusMessage = _localization.Format(AppHubResourceKeys.StatusInstallingProgress, app.Name, count + 1, selected.Count);
-            var success = await _core.InstallSoftwarePackageAsync(app.WingetId);
+            // An install that throws counts as a failed one, so the row and the page are freed.
+            bool success;
+            try { success = await _core.InstallSoftwarePackageAsync(app.WingetId); }
+            catch (Exception) { success = false; }
             if (success)
             {
                 app.IsInstalled = true;
@@ -516,6 +519,9 @@ public partial class AppHubViewModel : ObservableObject, INavigationAware, IDisp
                 // Only a successful update removes the row. A failed row stays so it can be
                 // retried.
                 SoftwareUpdates.Remove(item);
+                OnPropertyChanged(nameof(HasUpdates));
+                OnPropertyChanged(nameof(ShowEmptyState));
+                UpdateTabLabels();
             }
             else
             {
@@ -600,10 +606,14 @@ public partial class AppHubViewModel : ObservableObject, INavigationAware, IDisp
                 app.UninstallCommand = new AsyncRelayCommand(() => UninstallBloatwareAppAsync(app));
                 BloatwareApps.Add(app);
             }
-            // There is no catch here, so an exception reaches the caller. When that happens the
-            // loaded flag stays false, so the tab retries on the next visit.
+            // A failed scan shows its error and leaves the loaded flag false, so the tab retries
+            // on the next visit.
             _isBloatwareLoaded = true;
             BloatwareStatusMessage = _localization.Format(AppHubResourceKeys.StatusBloatwareCount, BloatwareApps.Count(a => a.IsInstalled));
+        }
+        catch (Exception ex)
+        {
+            BloatwareStatusMessage = _localization.Format(AppHubResourceKeys.StatusScanFailed, ex.Message);
         }
         finally
         {
@@ -645,6 +655,10 @@ public partial class AppHubViewModel : ObservableObject, INavigationAware, IDisp
             {
                 BloatwareStatusMessage = _localization.Format(AppHubResourceKeys.StatusPackageRemoveFailed, app.DisplayName);
             }
+        }
+        catch (Exception)
+        {
+            BloatwareStatusMessage = _localization.Format(AppHubResourceKeys.StatusPackageRemoveFailed, app.DisplayName);
         }
         finally
         {
@@ -729,7 +743,7 @@ public partial class AppHubViewModel : ObservableObject, INavigationAware, IDisp
             // UseShellExecute lets the shell resolve and launch the uninstaller. Process.Start can
             // return null, in which case there is nothing to wait on and the leftover scan starts
             // at once.
-            var process = Process.Start(psi);
+            using var process = Process.Start(psi);
             if (process is not null)
             {
                 await process.WaitForExitAsync();

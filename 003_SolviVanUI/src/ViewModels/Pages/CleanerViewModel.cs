@@ -552,7 +552,10 @@ public partial class CleanerViewModel : ObservableObject, IRecipient<SchedulerUp
                 }
             });
         }
-        catch (Exception) { }
+        catch (Exception ex)
+        {
+            _dispatcher.ExecuteOnUIThread(() => StatusText = _loc.Format(LocalizationKeys.Error_GenericWithMessage, ex.Message));
+        }
     }
 
     [RelayCommand]

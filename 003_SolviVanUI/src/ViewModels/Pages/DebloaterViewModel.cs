@@ -44,8 +44,7 @@ public partial class DebloaterViewModel : ObservableObject, INavigationAware, ID
             && Apps.Count == 0
             && !IsLoading)
         {
-            // Fire-and-forget so navigation is not blocked; exceptions from the load are not
-            // observed here.
+            // Fire-and-forget so navigation is not blocked; the load reports its own failure.
             _ = LoadAppsAsync();
         }
     }
@@ -74,6 +73,10 @@ public partial class DebloaterViewModel : ObservableObject, INavigationAware, ID
                 Apps.Add(app);
             }
             StatusMessage = _localization.Format(Strings.Debloater_StatusReady, Apps.Count(a => a.IsInstalled));
+        }
+        catch (Exception ex)
+        {
+            StatusMessage = _localization.Format(LocalizationKeys.Error_GenericWithMessage, ex.Message);
         }
         finally
         {
@@ -120,6 +123,10 @@ public partial class DebloaterViewModel : ObservableObject, INavigationAware, ID
             {
                 StatusMessage = _localization.Format(Strings.Debloater_StatusFailed, app.DisplayName);
             }
+        }
+        catch (Exception)
+        {
+            StatusMessage = _localization.Format(Strings.Debloater_StatusFailed, app.DisplayName);
         }
         finally
         {

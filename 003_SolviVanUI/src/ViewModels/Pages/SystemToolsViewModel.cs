@@ -148,11 +148,14 @@ public partial class SystemToolsViewModel : ObservableObject, IDisposable
     private bool _isScanning;
 
     /// <summary>
-    /// Fire-and-forget. After the delay the status is blanked unconditionally on the UI thread, so
-    /// it also wipes any newer message set in the meantime.
+    /// Fire-and-forget. After the delay the status is blanked on the UI thread, unless a newer
+    /// message has replaced it in the meantime.
     /// </summary>
     private void ClearStatusAfterDelay(int ms = 4000)
-        => System.Threading.Tasks.Task.Delay(ms).ContinueWith(_ => _dispatcher.ExecuteOnUIThread(() => StatusMessage = string.Empty));
+    {
+        var shown = StatusMessage;
+        System.Threading.Tasks.Task.Delay(ms).ContinueWith(_ => _dispatcher.ExecuteOnUIThread(() => { if (StatusMessage == shown) StatusMessage = string.Empty; }));
+    }
 
     // --- Repairs Tab ---
     public ObservableCollection<WindowsFeatureItem> WindowsFeatures => _windowsFeatures;
@@ -507,9 +510,6 @@ public partial class SystemToolsViewModel : ObservableObject, IDisposable
     {
         StatusMessage = _localization.GetString("SystemPage.StatusGeneratingDiag");
 
-        // Call the Core Diagnostic Report Native method!
-        var report = await _core.GenerateDiagnosticReportAsync();
-
         // Save the report file to Desktop
         var desktopPath = Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory);
         // A timestamp down to the second keeps repeated exports from overwriting each other. Two
@@ -518,6 +518,8 @@ public partial class SystemToolsViewModel : ObservableObject, IDisposable
 
         try
         {
+            // Call the Core Diagnostic Report Native method! A failure shows as a failed save.
+            var report = await _core.GenerateDiagnosticReportAsync();
             await File.WriteAllTextAsync(filePath, report.ReportMarkdown);
             StatusMessage = _localization.Format("SystemPage.StatusDiagSaved", Path.GetFileName(filePath));
 
@@ -974,7 +976,10 @@ public partial class SystemToolsViewModel : ObservableObject, IDisposable
         StatusMessage = _localization.GetString("SystemPage.StatusShreddingStarted");
         // The 3 is passed to core as a fixed argument for every shred. The path is cleared only
         // after success, so a failed target stays selected for a retry.
-        var success = await _core.ShredFileAsync(target, 3);
+        // A shred that throws, e.g. on a locked target, is a failed shred.
+        bool success;
+        try { success = await _core.ShredFileAsync(target, 3); }
+        catch (Exception) { success = false; }
         if (success)
         {
             StatusMessage = _localization.GetString("SystemPage.StatusShredCompleted");

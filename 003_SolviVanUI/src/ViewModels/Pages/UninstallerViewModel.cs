@@ -153,7 +153,7 @@ public partial class UninstallerViewModel : ObservableObject, INavigationAware, 
             // Shell execute lets the uninstaller elevate or resolve through the shell.
             // Process.Start can return null, in which case there is nothing to wait on and the
             // leftover scan starts at once.
-            var proc = Process.Start(new ProcessStartInfo(fileName, args) { UseShellExecute = true });
+            using var proc = Process.Start(new ProcessStartInfo(fileName, args) { UseShellExecute = true });
             if (proc is not null)
                 await proc.WaitForExitAsync();
 

@@ -631,7 +631,10 @@ public partial class MainWindowViewModel : ObservableObject, IDisposable
     /// </summary>
     public void Dispose()
     {
+        _appearanceService.ThemeModeChanged -= OnThemeModeChanged;
         _l10nService.LanguageChanged -= OnLanguageChanged;
+        _l10nService.PropertyChanged -= OnLocalizationServicePropertyChanged;
+        _navigationService.CanGoBackChanged -= OnCanGoBackChanged;
         _licenseService.LicenseStateChanged -= OnLicenseStateChangedOnUiThread;
 
         if (_updaterService != null)

@@ -49,13 +49,13 @@ public sealed partial class UpdateAvailableDialog : ContentDialog
 
     private void RefreshUi()
     {
-        VersionHeader.Text = "Updates_AvailableTitle" + _updateInfo.LatestVersion;
+        VersionHeader.Text = _localization.GetString("Updates_AvailableTitle") + _updateInfo.LatestVersion;
         VersionBody.Text = _localization.Format("Updates_VersionBody", _updater.CurrentVersion, _updateInfo.LatestVersion);
         UpdateNotes.Text = string.IsNullOrWhiteSpace(_updateInfo.ReleaseNotes) ? _localization.GetString("Updates_NoReleaseNotes") : _updateInfo.ReleaseNotes;
 
         if (!string.IsNullOrWhiteSpace(_updateInfo.EffectiveSha256))
         {
-            HashText.Text = "Updates_HashPrefix" + _updateInfo.EffectiveSha256;
+            HashText.Text = _localization.GetString("Updates_HashPrefix") + _updateInfo.EffectiveSha256;
             HashText.Visibility = Visibility.Visible;
         }
         else
@@ -119,7 +119,7 @@ public sealed partial class UpdateAvailableDialog : ContentDialog
             {
                 var receivedMb = e.BytesReceived / (1024.0 * 1024.0);
                 var totalMb = e.TotalBytes / (1024.0 * 1024.0);
-                var speedText = !string.IsNullOrWhiteSpace(e.Speed) ? "Updates_SpeedSuffix" + e.Speed : string.Empty;
+                var speedText = !string.IsNullOrWhiteSpace(e.Speed) ? _localization.GetString("Updates_SpeedSuffix") + e.Speed : string.Empty;
                 ProgressText.Text = $"{receivedMb:0.0} MB / {totalMb:0.0} MB{speedText}";
             }
             else if (e.BytesReceived > 0)

@@ -231,6 +231,8 @@ namespace SolviVan.UI.Views.Pages
         {
             if (!ViewModel.IsManualMode)
             {
+                // The storyboard holds its end values over local writes until it is stopped.
+                (sender as Storyboard)?.Stop();
                 CompletionPanel.Visibility = Visibility.Collapsed;
                 TopSpacerTranslate.Y = 0;
                 CompletionPanel.Opacity = 0;
