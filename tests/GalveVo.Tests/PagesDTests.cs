@@ -38,7 +38,7 @@ public class PagesDTests
     public async Task P11_ai_on_then_streamed_chat_shows_the_ai_reply()
     {
         var host = new TestHost();
-        host.Settings.Values[ProductAnchors.ExperimentalModeStateKey] = true;
+        host.Settings.Values[SettingKeys.EnableExperimental] = true;
         using var core = StartCore(out _);
         var vm = await LoadedAiPage(host);
         var ai = host.Get<IAiService>();
@@ -67,7 +67,7 @@ public class PagesDTests
 
         // No Core report: the hardware then comes from ICoreService.DetectHardwareConditionsAsync.
         var low = new TestHost();
-        low.Settings.Values[ProductAnchors.ExperimentalModeStateKey] = true;
+        low.Settings.Values[SettingKeys.EnableExperimental] = true;
         low.Core.On["DetectHardwareConditionsAsync"] = _ => new HardwareConditions { TotalRamGb = 4 };
         var lowVm = low.Get<AiOptimizerViewModel>();
         await Until(() => lowVm.TotalRamGb == 4, 15000);

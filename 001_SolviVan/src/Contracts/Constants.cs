@@ -23,10 +23,3 @@ public static class Constants
         public const string UpdaterManifestPath = "optimizer";
     }
 }
-
-/// <summary>Setting names shared by the pages that read and write them.</summary>
-public static class ProductAnchors
-{
-    public const string ExperimentalModeStateKey = SolviVan.UI.Services.SettingKeys.EnableExperimental;
-    public const string AiMasterToggleStateKey = "AiMasterToggle";
-}

@@ -16,10 +16,10 @@ public static class IpcTopology
 
     // Legacy Aliases
     public const string MainToCoreBaseName   = UiRequestBaseName;
-    public const string CoreToBaseName       = UiEventBaseName;
-    public const string TrayToCoreBaseName   = "SolviVan.Tray.Request";
-    public const string CoreToTrayBaseName   = "SolviVan.Tray.Event";
-    public const string AiToCoreBaseName     = "SolviVan.AI.Tool";
+    public const string CoreToMainBaseName   = UiEventBaseName;
+    public const string TrayToCoreBaseName   = TrayRequestBaseName;
+    public const string CoreToTrayBaseName   = TrayEventBaseName;
+    public const string AiToCoreBaseName     = AiToolBaseName;
 
     public static string UiRequestPipeName => IpcUserScope.ScopeName(UiRequestBaseName);
     public static string UiEventPipeName   => IpcUserScope.ScopeName(UiEventBaseName);

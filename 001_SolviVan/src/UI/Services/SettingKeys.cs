@@ -24,6 +24,7 @@ public static class SettingKeys
     public const string AutoCleanDayOfMonth = "AutoClean_DayOfMonth";
 
     public const string EnableExperimental = "EnableExperimental";
+    public const string AiMasterToggle = "AiMasterToggle";
 
     public const string DnsAntiOverride = "Dns_AntiOverride";
     public const string DnsDisableIpv6 = "Dns_DisableIpv6";

@@ -337,7 +337,7 @@ namespace SolviVan.UI.ViewModels.Pages
                 MeetsMinimumRam = hardware.MeetsMinimumRam;
 
                 // --- Load persisted toggle state from previous session ---
-                var experimentalEnabled = _settings?.GetValue<bool>(ProductAnchors.ExperimentalModeStateKey, false) ?? false;
+                var experimentalEnabled = _settings?.GetValue<bool>(SettingKeys.EnableExperimental, false) ?? false;
                 // The assistant stays off without enough RAM or without experimental mode. The
                 // stored master toggle is only read when both requirements are met.
                 if (!MeetsMinimumRam || !experimentalEnabled)
@@ -349,7 +349,7 @@ namespace SolviVan.UI.ViewModels.Pages
                 else
                 {
                     // Restore the stored master toggle state
-                    var storedAiState = _settings?.GetValue<bool>(ProductAnchors.AiMasterToggleStateKey, false) ?? false;
+                    var storedAiState = _settings?.GetValue<bool>(SettingKeys.AiMasterToggle, false) ?? false;
                     IsAiEnabled = storedAiState;
 
                     if (!storedAiState)
@@ -424,7 +424,7 @@ namespace SolviVan.UI.ViewModels.Pages
         [RelayCommand]
         public async Task ToggleAiMaster(bool enabled)
         {
-            var experimentalEnabled = _settings?.GetValue<bool>(ProductAnchors.ExperimentalModeStateKey, false) ?? false;
+            var experimentalEnabled = _settings?.GetValue<bool>(SettingKeys.EnableExperimental, false) ?? false;
             // Enabling is refused without enough RAM and experimental mode. Disabling is always
             // allowed.
             if (enabled && (!MeetsMinimumRam || !experimentalEnabled))
@@ -438,7 +438,7 @@ namespace SolviVan.UI.ViewModels.Pages
             var changed = IsAiEnabled != enabled;
             IsAiEnabled = enabled;
             if (changed) return;
-            _settings?.SetValue(ProductAnchors.AiMasterToggleStateKey, enabled);
+            _settings?.SetValue(SettingKeys.AiMasterToggle, enabled);
 
             if (enabled)
             {
@@ -1187,7 +1187,7 @@ namespace SolviVan.UI.ViewModels.Pages
         /// </summary>
         async partial void OnIsAiEnabledChanged(bool value)
         {
-            var experimentalEnabled = _settings?.GetValue<bool>(ProductAnchors.ExperimentalModeStateKey, false) ?? false;
+            var experimentalEnabled = _settings?.GetValue<bool>(SettingKeys.EnableExperimental, false) ?? false;
             if (value && (!MeetsMinimumRam || !experimentalEnabled))
             {
                 IsAiEnabled = false;
@@ -1198,7 +1198,7 @@ namespace SolviVan.UI.ViewModels.Pages
             OnPropertyChanged(nameof(CanSend));
             // Every accepted change is persisted here, so a toggle from the UI binding is kept
             // across sessions as well.
-            _settings?.SetValue(ProductAnchors.AiMasterToggleStateKey, value);
+            _settings?.SetValue(SettingKeys.AiMasterToggle, value);
 
             try
             {

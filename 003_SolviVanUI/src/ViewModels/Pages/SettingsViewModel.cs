@@ -109,7 +109,7 @@ namespace SolviVan.UI.ViewModels.Pages
             // registry state.
             IsStartWithWin = _settings.GetValue("StartWithWindows.Enabled", _settings.GetValue("StartWithWindows.Registered", registered));
             IsViewAtBoot = _settings.GetValue("StartWithWindows.ViewAtBoot", true);
-            IsExperimentalEnabled = _settings.GetValue(ProductAnchors.ExperimentalModeStateKey, false);
+            IsExperimentalEnabled = _settings.GetValue(SettingKeys.EnableExperimental, false);
             IsAutoUpdateEnabled = _settings.GetValue("AppUpdater.AutoUpdateEnabled", _updater?.AutoUpdateEnabled ?? false);
             UpdateCachedIndicators();
             _suppressToggleEvents = false;
@@ -147,7 +147,7 @@ namespace SolviVan.UI.ViewModels.Pages
 
                     // The setting is saved and the message sent only after the user confirms.
                     // Until then the toggle shows on but nothing is persisted.
-                    _settings.SetValue(ProductAnchors.ExperimentalModeStateKey, true);
+                    _settings.SetValue(SettingKeys.EnableExperimental, true);
                     WeakReferenceMessenger.Default.Send(new ExperimentalModeChangedMessage(true));
                 }
                 catch
@@ -665,7 +665,7 @@ namespace SolviVan.UI.ViewModels.Pages
             }
             else
             {
-                _settings.SetValue(ProductAnchors.ExperimentalModeStateKey, false);
+                _settings.SetValue(SettingKeys.EnableExperimental, false);
                 WeakReferenceMessenger.Default.Send(new ExperimentalModeChangedMessage(false));
                 _settings.SetValue("BetaFix.ExperimentalBannerPending", false);
                 // The returned task is not awaited, so stopping the AI service goes on after this

@@ -116,7 +116,7 @@ public partial class MainWindowViewModel : ObservableObject, IDisposable
 
         _navigationService.CanGoBackChanged += OnCanGoBackChanged;
 
-        IsExperimentalEnabled = _settingsService.GetValue(ProductAnchors.ExperimentalModeStateKey, false);
+        IsExperimentalEnabled = _settingsService.GetValue(SettingKeys.EnableExperimental, false);
         WeakReferenceMessenger.Default.Register<ExperimentalModeChangedMessage>(this, OnExperimentalModeChanged);
         
 
