@@ -27,8 +27,8 @@ public sealed class MelvotroIpcClient : IDisposable
 
     private sealed record Pending(Channel<IpcResponseEnvelope> Replies, NamedPipeClientStream Pipe);
 
-    /// <summary>The second argument is an opaque tag of the caller's; nothing here reads it.</summary>
-    public MelvotroIpcClient(string pipeName, string second)
+    /// <summary>clientTag is an opaque tag of the caller's; nothing here reads it.</summary>
+    public MelvotroIpcClient(string pipeName, string clientTag)
     {
         _pipeName = pipeName;
     }

@@ -5,6 +5,7 @@ using System.Security.Principal;
 using System.Text.Json;
 using System.Threading;
 using System.Threading.Tasks;
+using SolviVan.IpcClient;
 
 namespace SolviVan.CoreClient;
 
@@ -116,7 +117,7 @@ public sealed class MelvotroIpcListener : IDisposable
                     // Zero, negative or over 10 MiB (10,485,760 bytes) lengths drop the connection
                     // instead of allocating; the stream cannot be resynchronised after a bad
                     // prefix.
-                    if (msgLen <= 0 || msgLen > 10 * 1024 * 1024) break;
+                    if (msgLen <= 0 || msgLen > IpcFrame.MaxLength) break;
 
                     var body = new byte[msgLen];
                     if (!await ReadExactAsync(pipeServer, body, _cts.Token).ConfigureAwait(false))

@@ -352,7 +352,7 @@ public sealed partial class AiServiceClient : IAiService, IDisposable
             // through "success".
             return resp.TryGetProperty("ok", out JsonElement o) && o.GetBoolean();
         }
-        catch (Exception _)
+        catch (Exception)
         {
             return false;
         }
@@ -374,9 +374,8 @@ public sealed partial class AiServiceClient : IAiService, IDisposable
         try
         {
             // A download status of null means either the call failed or the core returned null.
-            var status = await RequestAsync<Dictionary<string, object>, AiDownloadStatus>(
+            return await RequestAsync<Dictionary<string, object>, AiDownloadStatus>(
                 "ai/download_status", new Dictionary<string, object> { ["modelId"] = modelId }, TimeSpan.FromSeconds(3), ct).ConfigureAwait(false);
-            return status;
         }
         catch { return null; }
     }

@@ -30,7 +30,7 @@ public class SettingsClient : ISettingsService, IDisposable
     /// setting.
     /// </summary>
     private readonly ConcurrentDictionary<string, JsonElement> _cache = new(StringComparer.OrdinalIgnoreCase);
-    private readonly object _asyncBridgeLock = new object();
+    private readonly object _preloadLock = new object();
     private bool _preloaded;
 
     public SettingsClient(MelvotroIpcClient? ipcClient = null)
@@ -46,7 +46,7 @@ public class SettingsClient : ISettingsService, IDisposable
             _ownsClient = false;
         }
 
-        ApplyCacheWithoutOverwritingExisting(forceOverwrite: true);
+        LoadCacheFromFile(forceOverwrite: true);
     }
 
     /// <summary>
@@ -54,7 +54,7 @@ public class SettingsClient : ISettingsService, IDisposable
     /// Keys already in memory are kept unless forceOverwrite is set;
     /// a missing or unreadable file is ignored.
     /// </summary>
-    private void ApplyCacheWithoutOverwritingExisting(bool forceOverwrite = false)
+    private void LoadCacheFromFile(bool forceOverwrite = false)
     {
         try
         {
@@ -80,7 +80,7 @@ public class SettingsClient : ISettingsService, IDisposable
     /// Writes the file's entries, the in-memory cache and the overlay, merged in
     /// that order, back to settings.json.
     /// </summary>
-    private void LoadSettingsCacheBestEffort(System.Collections.Generic.IReadOnlyDictionary<string, JsonElement> overlay)
+    private void SaveCacheFileBestEffort(IReadOnlyDictionary<string, JsonElement> overlay)
     {
         lock (FileLock)
         {
@@ -89,7 +89,7 @@ public class SettingsClient : ISettingsService, IDisposable
                 var dir = Path.GetDirectoryName(SettingsPath);
                 if (!string.IsNullOrEmpty(dir)) Directory.CreateDirectory(dir);
 
-                var merged = new System.Collections.Generic.Dictionary<string, JsonElement>(StringComparer.OrdinalIgnoreCase);
+                var merged = new Dictionary<string, JsonElement>(StringComparer.OrdinalIgnoreCase);
 
                 if (File.Exists(SettingsPath))
                 {
@@ -139,7 +139,7 @@ public class SettingsClient : ISettingsService, IDisposable
     {
         try
         {
-            var all = await _ipcClient.RequestAsync<System.Collections.Generic.Dictionary<string, object?>, System.Collections.Generic.Dictionary<string, JsonElement>>(
+            var all = await _ipcClient.RequestAsync<Dictionary<string, object?>, Dictionary<string, JsonElement>>(
                 SettingsProtocol.GetAll, new(), TimeSpan.FromSeconds(5), cancellationToken).ConfigureAwait(false);
             if (all != null && all.Count > 0)
             {
@@ -154,7 +154,7 @@ public class SettingsClient : ISettingsService, IDisposable
         catch
         {
             // Pipe failure is not allowed to block startup forever or blank the UI.
-            ApplyCacheWithoutOverwritingExisting();
+            LoadCacheFromFile();
         }
     }
 
@@ -162,7 +162,7 @@ public class SettingsClient : ISettingsService, IDisposable
     {
         if (_preloaded) return;
 
-        lock (_asyncBridgeLock)
+        lock (_preloadLock)
         {
             // Second check inside the lock: another thread may have finished the preload while
             // this one waited.
@@ -170,14 +170,14 @@ public class SettingsClient : ISettingsService, IDisposable
             try
             {
                 if (_cache.IsEmpty)
-                    ApplyCacheWithoutOverwritingExisting(forceOverwrite: true);
+                    LoadCacheFromFile(forceOverwrite: true);
 
                 // Blocks the calling thread on the pipe request for up to five seconds.
                 InitializeAsync().GetAwaiter().GetResult();
             }
             catch
             {
-                ApplyCacheWithoutOverwritingExisting();
+                LoadCacheFromFile();
             }
             finally
             {
@@ -228,10 +228,10 @@ public class SettingsClient : ISettingsService, IDisposable
 
     public bool SetValue<T>(string key, T value)
     {
-        return SetValues(new System.Collections.Generic.Dictionary<string, object?> { [key] = value });
+        return SetValues(new Dictionary<string, object?> { [key] = value });
     }
 
-    public bool SetValues(System.Collections.Generic.IReadOnlyDictionary<string, object?> values)
+    public bool SetValues(IReadOnlyDictionary<string, object?> values)
     {
         ArgumentNullException.ThrowIfNull(values);
 
@@ -245,11 +245,11 @@ public class SettingsClient : ISettingsService, IDisposable
         }
     }
 
-    public async Task<bool> SetValuesAsync(System.Collections.Generic.IReadOnlyDictionary<string, object?> values, CancellationToken ct = default)
+    public async Task<bool> SetValuesAsync(IReadOnlyDictionary<string, object?> values, CancellationToken ct = default)
     {
         ArgumentNullException.ThrowIfNull(values);
 
-        var packet = new System.Collections.Generic.Dictionary<string, JsonElement>();
+        var packet = new Dictionary<string, JsonElement>();
 
         foreach (var kv in values)
         {
@@ -266,11 +266,11 @@ public class SettingsClient : ISettingsService, IDisposable
             packet[key] = jsonElement;
         }
 
-        LoadSettingsCacheBestEffort(packet);
+        SaveCacheFileBestEffort(packet);
 
         try
         {
-            await _ipcClient.RequestAsync<System.Collections.Generic.Dictionary<string, JsonElement>, JsonElement>(
+            await _ipcClient.RequestAsync<Dictionary<string, JsonElement>, JsonElement>(
                 SettingsProtocol.Patch, packet, TimeSpan.FromSeconds(5), ct).ConfigureAwait(false);
 
             return true;
@@ -282,7 +282,7 @@ public class SettingsClient : ISettingsService, IDisposable
     {
         try
         {
-            await _ipcClient.RequestAsync<System.Collections.Generic.Dictionary<string, object?>, JsonElement>(
+            await _ipcClient.RequestAsync<Dictionary<string, object?>, JsonElement>(
                 SettingsProtocol.Reset, new(), TimeSpan.FromSeconds(60), ct).ConfigureAwait(false);
             // The cache is cleared whether or not the service answered, and the file is removed
             // afterwards in both cases.
