@@ -136,7 +136,7 @@ public class PagesATests
         Assert.Single(host.Dialogs.CallsTo("ShowLicenseRequiredAsync"));
         host.Core.On["RevertTweakCodeAsync"] = _ => -2;
         await tweak.ToggleCommand.ExecuteAsync(null);
-        Assert.Equal(LocalizationKeys.OptimizerTweakDialogPrivilegePrompt, host.Dialogs.CallsTo("ShowAlertAsync").Single()[5]);
+        Assert.Equal(SegoeFluentIcons.Admin, host.Dialogs.CallsTo("ShowAlertAsync").Single()[5]);
         Assert.True(tweak.IsApplied);
 
         host.Core.On["RevertTweakCodeAsync"] = _ => 0;

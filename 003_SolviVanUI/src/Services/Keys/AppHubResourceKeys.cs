@@ -48,7 +48,6 @@ public static class AppHubResourceKeys
     public const string MsgUpdateAllTitle = "MsgUpdateAllTitle";
     public const string MsiExecName = "msiexec.exe";
     public const string MsiExecPrefix = "msiexec";
-    public const string PrefixInfo = "\uE946";
     public const string PrivacyLicenseRequiredKey = "LICENSE_CHECK_FAILED";
     public const string StatusBloatwareCount = "StatusBloatwareCount";
     public const string StatusCatalogFailed = "StatusCatalogFailed";

@@ -13,6 +13,10 @@ public static class AppIcons
 /// <summary>Segoe Fluent Icons glyphs of the shared dialogs.</summary>
 public static class SegoeFluentIcons
 {
+    public const string Admin = "\uE7EF";
+    public const string Broom = "\uEA99";
+    public const string Cancel = "\uE711";
+    public const string CheckMark = "\uE73E";
     public const string ChevronUp = "\uE70E";
     public const string ExclamationTriangle = "\uE7BA";
     public const string Info = "\uE946";

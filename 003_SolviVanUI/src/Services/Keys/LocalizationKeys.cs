@@ -2,9 +2,8 @@ namespace SolviVan.UI.Services;
 
 /// <summary>
 /// Resource keys of the pages and dialogs. LocalizationService falls back to the key itself when
-/// a resource is missing. A few members carry what their call site reads instead of a text key:
-/// a licence tag searched in Core error text, a setting name, a page key, a service status or a
-/// Segoe Fluent glyph.
+/// a resource is missing. Two members carry a licence tag searched in Core error text instead of
+/// a text key.
 /// </summary>
 public static class LocalizationKeys
 {
@@ -28,10 +27,7 @@ public static class LocalizationKeys
     public const string Cleaner_Scheduler_CommandRunFail = "Cleaner_Scheduler_CommandRunFail";
     public const string Cleaner_Scheduler_CommandRunOk = "Cleaner_Scheduler_CommandRunOk";
     public const string Cleaner_Scheduler_CommandRunning = "Cleaner_Scheduler_CommandRunning";
-    public const string Cleaner_Scheduler_DayOfMonth = SettingKeys.AutoCleanDayOfMonth;
-    public const string Cleaner_Scheduler_DayOfWeek = SettingKeys.AutoCleanDayOfWeek;
     public const string Cleaner_Scheduler_Disabled = "Cleaner_Scheduler_Disabled";
-    public const string Cleaner_Scheduler_Enabled = SettingKeys.AutoCleanEnabled;
     public const string Cleaner_Scheduler_NextRun_Disabled = "Cleaner_Scheduler_NextRun_Disabled";
     public const string Cleaner_Scheduler_NextRun_Unknown = "Cleaner_Scheduler_NextRun_Unknown";
     public const string Cleaner_Scheduler_NextRun_Value = "Cleaner_Scheduler_NextRun_Value";
@@ -40,8 +36,6 @@ public static class LocalizationKeys
     public const string Cleaner_Scheduler_Summary_Monthly = "Cleaner_Scheduler_Summary_Monthly";
     public const string Cleaner_Scheduler_Summary_Weekly = "Cleaner_Scheduler_Summary_Weekly";
     public const string Cleaner_Scheduler_TaskStatus_Disabled = "Cleaner_Scheduler_TaskStatus_Disabled";
-    public const string Cleaner_Scheduler_Time = SettingKeys.AutoCleanTime;
-    public const string Cleaner_Scheduler_Type = SettingKeys.AutoCleanFrequency;
     public const string Cleaner_SelectionSummary = "Cleaner_SelectionSummary";
     public const string Cleaner_StatusCleanOk = "Cleaner_StatusCleanOk";
     public const string Cleaner_StatusCleanOkPure = "Cleaner_StatusCleanOkPure";
@@ -51,10 +45,7 @@ public static class LocalizationKeys
     public const string Cleaner_StatusResult = "Cleaner_StatusResult";
     public const string Cleaner_StatusScanning = "Cleaner_StatusScanning";
     public const string CommonCancel = "CommonCancel";
-    public const string CommonClose = "\uE711";
-    public const string CommonConfirm = "\uE73E";
     public const string CommonLoading = "CommonLoading";
-    public const string CommonOk = "\uE73E";
     public const string CommonUnknownValue = "CommonUnknownValue";
     public const string Day_Friday = "Day_Friday";
     public const string Day_Monday = "Day_Monday";
@@ -66,25 +57,24 @@ public static class LocalizationKeys
     public const string DialogCancel = "DialogCancel";
     public const string DialogClose = "DialogClose";
     public const string DialogKeepForNow = "DialogKeepForNow";
-    public const string DialogTitleCleanConfirmation = "\uEA99";
     public const string DialogTrialWhatYouGet = "DialogTrialWhatYouGet";
     public const string ErrorTitle = "ErrorTitle";
     public const string Error_GenericWithMessage = "Error_GenericWithMessage";
     public const string LicenseRequired = "LicenseRequired";
     public const string LicenseRequiredFeatureBody = "LicenseRequiredFeatureBody";
     public const string LicenseRequiredNote = "LicenseRequiredNote";
-    public const string OptP23ConfirmBody = "OptP23ConfirmBody";
-    public const string OptP23ConfirmFallback = "OptP23ConfirmFallback";
-    public const string OptP23ConfirmProceed = "OptP23ConfirmProceed";
-    public const string OptP23ConfirmTitle = "OptP23ConfirmTitle";
-    public const string OptP23ConfirmTypedConfirmation = "OptP23ConfirmTypedConfirmation";
-    public const string OptP23ErrorTitle = "OptP23ErrorTitle";
-    public const string OptP23StatusLoadFailed = "OptP23StatusLoadFailed";
-    public const string OptP23StatusLoaded = "OptP23StatusLoaded";
-    public const string OptP23StatusReady = "OptP23StatusReady";
-    public const string OptP23StatusToggleFailed = "OptP23StatusToggleFailed";
-    public const string OptP23StatusToggleSuccess = "OptP23StatusToggleSuccess";
-    public const string OptP23StatusToggling = "OptP23StatusToggling";
+    public const string StartupServicesConfirmBody = "OptP23ConfirmBody";
+    public const string StartupServicesConfirmFallback = "OptP23ConfirmFallback";
+    public const string StartupServicesConfirmProceed = "OptP23ConfirmProceed";
+    public const string StartupServicesConfirmTitle = "OptP23ConfirmTitle";
+    public const string StartupServicesConfirmTypedConfirmation = "OptP23ConfirmTypedConfirmation";
+    public const string StartupServicesErrorTitle = "OptP23ErrorTitle";
+    public const string StartupServicesStatusLoadFailed = "OptP23StatusLoadFailed";
+    public const string StartupServicesStatusLoaded = "OptP23StatusLoaded";
+    public const string StartupServicesStatusReady = "OptP23StatusReady";
+    public const string StartupServicesStatusToggleFailed = "OptP23StatusToggleFailed";
+    public const string StartupServicesStatusToggleSuccess = "OptP23StatusToggleSuccess";
+    public const string StartupServicesStatusToggling = "OptP23StatusToggling";
     public const string OptimizerCategoryAll = "Optimizer.Category.All";
     public const string OptimizerCategoryCpuTweaks = "Optimizer.Category.CPU";
     public const string OptimizerCategoryGamingTweaks = "Optimizer.Category.Gaming";
@@ -134,13 +124,10 @@ public static class LocalizationKeys
     public const string OptimizerTweakDialogErrorTitle = "OptimizerTweakDialogErrorTitle";
     public const string OptimizerTweakDialogLaunchAdminError = "OptimizerTweakDialogLaunchAdminError";
     public const string OptimizerTweakDialogLicenseTitle = "OptimizerTweakDialogLicenseTitle";
-    public const string OptimizerTweakDialogPrivilegePrompt = "\uE7EF";
     public const string OptimizerTweakDialogRequiresAdmin = "OptimizerTweakDialogRequiresAdmin";
-    public const string OptimizerTweakDialogRequiresAdminAction = "\uE7EF";
     public const string OptimizerTweakRevertedStatus = "OptimizerTweakRevertedStatus";
     public const string OptimizerTweakReverting = "OptimizerTweakReverting";
     public const string OptimizerTweaksTab = "OptimizerTweaksTab";
-    public const string PageClean = "cleaner";
     public const string PremiumActionTitle = "PremiumActionTitle";
     public const string PresetGamingTitle = "PresetGamingTitle";
     public const string PresetPerformanceTitle = "PresetPerformanceTitle";

@@ -17,16 +17,8 @@ public static class Strings
     public const string Debloater_StatusUninstalling = "Debloater_StatusUninstalling";
 }
 
-/// <summary>Text pieces the optimizer page joins or searches in Core error text.</summary>
+/// <summary>Text the optimizer page searches in Core error text.</summary>
 public static class AppStrings
 {
-    public const string PresetBundleSuffix = " (";
-    public const string ApplyPresetSuggestionSuffix = ")";
     public const string LicensingRequested = "license";
-}
-
-/// <summary>Cancel text of confirmation dialogs; null keeps the dialog's localized default.</summary>
-public static class Cancellation
-{
-    public const string? ConfirmationCancelButtonText = null;
 }

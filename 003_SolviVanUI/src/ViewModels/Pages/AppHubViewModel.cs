@@ -138,16 +138,15 @@ public partial class AppHubViewModel : ObservableObject, INavigationAware, IDisp
 
     partial void OnSelectedTabIndexChanged(int value)
     {
-        // 2 and 3 are the positions of Uninstaller and Debloater in TabOptions. The loaded and
-        // loading flags make each list load once, on its first visit, rather than when the page
-        // opens.
-        if (value == 2 && !_isUninstallerInstalledLoaded && !IsLoadingInstalledApps)
+        // The loaded and loading flags make each list load once, on its first visit, rather than
+        // when the page opens.
+        if (value == (int)AppHubSubTab.Uninstaller && !_isUninstallerInstalledLoaded && !IsLoadingInstalledApps)
         {
             // Fire-and-forget, so switching tabs never waits on the scan.
             _ = LoadInstalledAppsAsync();
         }
 
-        if (value == 3 && !_isBloatwareLoaded && !IsLoadingBloatware)
+        if (value == (int)AppHubSubTab.Debloater && !_isBloatwareLoaded && !IsLoadingBloatware)
         {
             _ = LoadBloatwareAppsAsync();
         }
@@ -555,7 +554,7 @@ public partial class AppHubViewModel : ObservableObject, INavigationAware, IDisp
             _localization.GetString(AppHubResourceKeys.MsgUpdateAllNote),
             Contracts.Models.ConfirmSeverity.Warning,
             _localization.GetString(AppHubResourceKeys.MsgUpdateAllPrefix),
-            AppHubResourceKeys.PrefixInfo);
+            SegoeFluentIcons.Info);
 
         if (!confirmed) return;
 

@@ -114,7 +114,7 @@ public partial class CleanerViewModel : ObservableObject, IRecipient<SchedulerUp
     {
         // Auto-scans on page entry only once, and only when the loading policy allows it and no
         // scan is already running.
-        if (_loadingPolicy.ShouldAutoLoadOnPageEnter(LocalizationKeys.PageClean) && !HasScanned && !IsScanning)
+        if (_loadingPolicy.ShouldAutoLoadOnPageEnter(AppPageKeys.Cleaner) && !HasScanned && !IsScanning)
         {
             _ = ScanAsync();
         }
@@ -414,17 +414,17 @@ public partial class CleanerViewModel : ObservableObject, IRecipient<SchedulerUp
         // Counts items that are not low risk or that carry a warning. Any such item turns the
         // confirmation into a warning with that count, for example 3 such items out of 10 selected
         // gives a warning naming 3.
-        var requiresAdmin = selected.Count(i => i.RiskLevel != CleanItemRiskLevel.Low || !string.IsNullOrWhiteSpace(i.Warning));
+        var adminPathCount = selected.Count(i => i.RiskLevel != CleanItemRiskLevel.Low || !string.IsNullOrWhiteSpace(i.Warning));
         var confirmed = await _dialogs.ConfirmAsync(
             _loc.GetString(LocalizationKeys.CleanDataConfirmTitle),
             _loc.GetString(LocalizationKeys.CleanDataConfirmMessage),
             _loc.GetString(LocalizationKeys.ButtonCleanQuestion),
             _loc.GetString(LocalizationKeys.Cleaner_CommandCleanCancel),
             _loc.Format(LocalizationKeys.Cleaner_SelectionSummary, selected.Count),
-            requiresAdmin > 0 ? _loc.Format(LocalizationKeys.SecurityPathsRequireAdmin, requiresAdmin) : _loc.GetString(LocalizationKeys.CleanDataConfirmNoVao),
-            requiresAdmin > 0 ? ConfirmSeverity.Warning : ConfirmSeverity.Information,
+            adminPathCount > 0 ? _loc.Format(LocalizationKeys.SecurityPathsRequireAdmin, adminPathCount) : _loc.GetString(LocalizationKeys.CleanDataConfirmNoVao),
+            adminPathCount > 0 ? ConfirmSeverity.Warning : ConfirmSeverity.Information,
             _loc.GetString(LocalizationKeys.CleanReportDetailsTitle),
-            LocalizationKeys.DialogTitleCleanConfirmation);
+            SegoeFluentIcons.Broom);
 
         if (!confirmed) return;
 
@@ -536,7 +536,7 @@ public partial class CleanerViewModel : ObservableObject, IRecipient<SchedulerUp
                     }
                     else
                     {
-                        SelectedDayOfMonth = _settings?.GetValue(LocalizationKeys.Cleaner_Scheduler_DayOfMonth, 1) ?? 1;
+                        SelectedDayOfMonth = _settings?.GetValue(SettingKeys.AutoCleanDayOfMonth, 1) ?? 1;
                     }
 
                     // The time is parsed first as a TimeSpan, then as a DateTime. If both fail,
@@ -653,11 +653,11 @@ public partial class CleanerViewModel : ObservableObject, IRecipient<SchedulerUp
             Scheduler = newStatus;
 
             // Persist UI settings
-            _settings?.SetValue(LocalizationKeys.Cleaner_Scheduler_Enabled, IsSchedulerEnabled);
-            _settings?.SetValue(LocalizationKeys.Cleaner_Scheduler_Type, mappedSchedType);
-            _settings?.SetValue(LocalizationKeys.Cleaner_Scheduler_Time, mappedTime);
-            _settings?.SetValue(LocalizationKeys.Cleaner_Scheduler_DayOfWeek, mappedDayOfWeek);
-            _settings?.SetValue(LocalizationKeys.Cleaner_Scheduler_DayOfMonth, (int)mappedDayOfMonth);
+            _settings?.SetValue(SettingKeys.AutoCleanEnabled, IsSchedulerEnabled);
+            _settings?.SetValue(SettingKeys.AutoCleanFrequency, mappedSchedType);
+            _settings?.SetValue(SettingKeys.AutoCleanTime, mappedTime);
+            _settings?.SetValue(SettingKeys.AutoCleanDayOfWeek, mappedDayOfWeek);
+            _settings?.SetValue(SettingKeys.AutoCleanDayOfMonth, (int)mappedDayOfMonth);
 
             StatusText = Scheduler.Message;
             OnPropertyChanged(nameof(ScheduleSummaryText));

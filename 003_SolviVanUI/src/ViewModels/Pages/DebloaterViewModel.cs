@@ -40,7 +40,7 @@ public partial class DebloaterViewModel : ObservableObject, INavigationAware, ID
     {
         // Loads only when the policy allows it, the list is still empty and no load is running;
         // returning to the page keeps the existing list instead of reloading it.
-        if (_loadingPolicy.ShouldAutoLoadOnPageEnter(PageLoadingPolicies.Debloater)
+        if (_loadingPolicy.ShouldAutoLoadOnPageEnter(AppPageKeys.Debloater)
             && Apps.Count == 0
             && !IsLoading)
         {

@@ -233,18 +233,18 @@ public partial class OptimizerViewModel : ObservableObject, INavigationAware, ID
             _ => presetId.ToUpperInvariant()
         };
 
-        var confirmCounterAccent = await _dialogs.ConfirmAsync(
+        var confirmed = await _dialogs.ConfirmAsync(
             _localization.GetString(LocalizationKeys.OptimizerPresetConfirmTitle),
             _localization.GetString(LocalizationKeys.OptimizerPresetConfirmContent),
             _localization.GetString(LocalizationKeys.OptimizerPresetConfirmApply),
             _localization.GetString(LocalizationKeys.CommonCancel),
-            $"{presetDisplayName}{AppStrings.PresetBundleSuffix}{presetId.ToUpperInvariant()}{AppStrings.ApplyPresetSuggestionSuffix}",
+            $"{presetDisplayName} ({presetId.ToUpperInvariant()})",
             _localization.GetString(LocalizationKeys.OptimizerPresetConfirmSuggestion),
             ConfirmSeverity.Warning,
             _localization.GetString(LocalizationKeys.OptimizerPresetAutoRestoreMessage),
             AppIcons.Bolt
         );
-        if (!confirmCounterAccent) return;
+        if (!confirmed) return;
 
         IsLoading = true;
         StatusMessage = _localization.Format(LocalizationKeys.OptimizerPresetApplying, presetId);
@@ -362,7 +362,7 @@ public partial class OptimizerViewModel : ObservableObject, INavigationAware, ID
         {
             var title = _localization.GetString(LocalizationKeys.CommonUnknownValue);
             var content = _localization.Format(LocalizationKeys.OptimizerTweakDialogRequiresAdmin, tweak.Name);
-            await _dialogs.ShowAlertAsync(title, content, null, null, null, LocalizationKeys.OptimizerTweakDialogRequiresAdminAction);
+            await _dialogs.ShowAlertAsync(title, content, null, null, null, SegoeFluentIcons.Admin);
             return;
         }
 
@@ -405,7 +405,7 @@ public partial class OptimizerViewModel : ObservableObject, INavigationAware, ID
                 var content = !DeviceInfoHelper.IsAdministrator()
                     ? _localization.GetString(LocalizationKeys.OptimizerTweakDialogLaunchAdminError)
                     : _localization.Format(LocalizationKeys.OptimizerTweakDialogAdminBlocked, tweak.Name);
-                await _dialogs.ShowAlertAsync(title, content, null, null, null, LocalizationKeys.OptimizerTweakDialogPrivilegePrompt);
+                await _dialogs.ShowAlertAsync(title, content, null, null, null, SegoeFluentIcons.Admin);
             }
             else
             {
@@ -608,7 +608,7 @@ public partial class OptimizerViewModel : ObservableObject, INavigationAware, ID
         {
             ServicesStatusMessage = _localization.Format(LocalizationKeys.OptimizerServicesToggleFailed, service.DisplayName);
             var title = _localization.GetString(LocalizationKeys.OptimizerServicesToggleDialogTitle);
-            await _dialogs.ShowAlertAsync(title, ex.Message, null, null, null, LocalizationKeys.CommonClose);
+            await _dialogs.ShowAlertAsync(title, ex.Message, null, null, null, SegoeFluentIcons.Cancel);
         }
         finally
         {

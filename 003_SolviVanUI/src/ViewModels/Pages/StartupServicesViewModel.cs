@@ -40,14 +40,14 @@ public partial class StartupServicesViewModel : ObservableObject, INavigationAwa
         this.dialogs = dialogs;
         this.loadingPolicy = loadingPolicy;
         this.localization.LanguageChanged += OnLanguageChanged;
-        StatusMessage = localization.GetString(LocalizationKeys.OptP23StatusReady);
+        StatusMessage = localization.GetString(LocalizationKeys.StartupServicesStatusReady);
     }
 
     public void OnNavigatedTo(object parameter)
     {
         // Auto-load runs only when the policy allows it, nothing is loaded yet and no load is
         // running, so returning to the page keeps the existing list.
-        if (loadingPolicy.ShouldAutoLoadOnPageEnter(ModuleNames.OPT_P23_PAGE) && Services.Count == 0 && !IsLoading)
+        if (loadingPolicy.ShouldAutoLoadOnPageEnter(AppPageKeys.StartupServices) && Services.Count == 0 && !IsLoading)
         {
             _ = LoadServicesAsync();
         }
@@ -75,12 +75,12 @@ public partial class StartupServicesViewModel : ObservableObject, INavigationAwa
             }
 
             Services.ReplaceItems(result);
-            StatusMessage = localization.Format(LocalizationKeys.OptP23StatusLoaded, Services.Count);
+            StatusMessage = localization.Format(LocalizationKeys.StartupServicesStatusLoaded, Services.Count);
         }
         catch (Exception)
         {
             // On failure the previous list is left in place; only the status text changes.
-            StatusMessage = localization.GetString(LocalizationKeys.OptP23StatusLoadFailed);
+            StatusMessage = localization.GetString(LocalizationKeys.StartupServicesStatusLoadFailed);
         }
         finally
         {
@@ -105,17 +105,17 @@ public partial class StartupServicesViewModel : ObservableObject, INavigationAwa
         if (target == ServiceStartupTypes.Disabled)
         {
             var confirmed = await dialogs.ConfirmAsync(
-                localization.GetString(LocalizationKeys.OptP23ConfirmTitle),
-                localization.GetString(LocalizationKeys.OptP23ConfirmBody),
-                localization.GetString(LocalizationKeys.OptP23ConfirmProceed),
+                localization.GetString(LocalizationKeys.StartupServicesConfirmTitle),
+                localization.GetString(LocalizationKeys.StartupServicesConfirmBody),
+                localization.GetString(LocalizationKeys.StartupServicesConfirmProceed),
                 localization.GetString(LocalizationKeys.CommonCancel),
                 service.DisplayName,
                 !string.IsNullOrWhiteSpace(service.Recommendation)
                     ? service.Recommendation
-                    : localization.GetString(LocalizationKeys.OptP23ConfirmFallback),
+                    : localization.GetString(LocalizationKeys.StartupServicesConfirmFallback),
                 Contracts.Models.ConfirmSeverity.Caution,
-                localization.Format(LocalizationKeys.OptP23ConfirmTypedConfirmation, service.Name),
-                LocalizationKeys.CommonConfirm).ConfigureAwait(true);
+                localization.Format(LocalizationKeys.StartupServicesConfirmTypedConfirmation, service.Name),
+                SegoeFluentIcons.CheckMark).ConfigureAwait(true);
 
             if (!confirmed)
             {
@@ -124,7 +124,7 @@ public partial class StartupServicesViewModel : ObservableObject, INavigationAwa
         }
 
         service.IsBusy = true;
-        StatusMessage = localization.Format(LocalizationKeys.OptP23StatusToggling, service.DisplayName);
+        StatusMessage = localization.Format(LocalizationKeys.StartupServicesStatusToggling, service.DisplayName);
         try
         {
             var success = await core.SetServiceStartupAsync(service.Name, target).ConfigureAwait(true);
@@ -137,18 +137,18 @@ public partial class StartupServicesViewModel : ObservableObject, INavigationAwa
                     ? AppServiceStatusKinds.Disabled
                     : AppServiceStatusKinds.Enabled;
                 service.RefreshLocalizedState(localization);
-                StatusMessage = localization.Format(LocalizationKeys.OptP23StatusToggleSuccess, service.DisplayName);
+                StatusMessage = localization.Format(LocalizationKeys.StartupServicesStatusToggleSuccess, service.DisplayName);
             }
             else
             {
-                StatusMessage = localization.Format(LocalizationKeys.OptP23StatusToggleFailed, service.DisplayName);
+                StatusMessage = localization.Format(LocalizationKeys.StartupServicesStatusToggleFailed, service.DisplayName);
             }
         }
         catch (Exception ex)
         {
-            StatusMessage = localization.Format(LocalizationKeys.OptP23StatusToggleFailed, service.DisplayName);
-            var title = localization.GetString(LocalizationKeys.OptP23ErrorTitle);
-            await dialogs.ShowAlertAsync(title, ex.Message, null, null, null, LocalizationKeys.CommonOk).ConfigureAwait(true);
+            StatusMessage = localization.Format(LocalizationKeys.StartupServicesStatusToggleFailed, service.DisplayName);
+            var title = localization.GetString(LocalizationKeys.StartupServicesErrorTitle);
+            await dialogs.ShowAlertAsync(title, ex.Message, null, null, null, SegoeFluentIcons.CheckMark).ConfigureAwait(true);
         }
         finally
         {
@@ -168,8 +168,8 @@ public partial class StartupServicesViewModel : ObservableObject, INavigationAwa
         // Rebuilds the status text in the new language, dropping any toggle or failure message
         // that was showing.
         StatusMessage = Services.Count == 0
-            ? localization.GetString(LocalizationKeys.OptP23StatusReady)
-            : localization.Format(LocalizationKeys.OptP23StatusLoaded, Services.Count);
+            ? localization.GetString(LocalizationKeys.StartupServicesStatusReady)
+            : localization.Format(LocalizationKeys.StartupServicesStatusLoaded, Services.Count);
     }
 
     public void Dispose()

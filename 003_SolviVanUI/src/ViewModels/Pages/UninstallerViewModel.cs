@@ -16,7 +16,7 @@ public partial class UninstallerViewModel : ObservableObject, INavigationAware, 
         // The delay runs off the UI thread, so the reset is marshalled back through the
         // dispatcher. It clears whatever message is showing after the delay, including one set
         // later by another command.
-        _ = Task.Delay(delayMs).ContinueWith(_2 => _dispatcher.ExecuteOnUIThread(() => StatusMessage = string.Empty));
+        _ = Task.Delay(delayMs).ContinueWith(_ => _dispatcher.ExecuteOnUIThread(() => StatusMessage = string.Empty));
     }
 
     /// <summary>The page key the loading policy is asked about.</summary>
@@ -131,7 +131,7 @@ public partial class UninstallerViewModel : ObservableObject, INavigationAware, 
             footnote: !string.IsNullOrWhiteSpace(app.DisplayVersion)
                 ? _localization.Format("Uninstaller.Dialog.Version", app.DisplayVersion)
                 : null,
-            cancelButtonText: Cancellation.ConfirmationCancelButtonText);
+            cancelButtonText: null);
         if (!confirmed) return;
 
         // The quiet uninstall string is preferred when present; the plain one is the fallback, and
@@ -219,7 +219,7 @@ public partial class UninstallerViewModel : ObservableObject, INavigationAware, 
             publisher: _localization.GetString("Uninstaller.Dialog.RemoveLeftovers.Publisher"),
             severity: Contracts.Models.ConfirmSeverity.Warning,
             footnote: _localization.GetString("Uninstaller.Dialog.RemoveLeftovers.Footnote"),
-            cancelButtonText: Cancellation.ConfirmationCancelButtonText);
+            cancelButtonText: null);
 
         if (!confirmed) return;
 
