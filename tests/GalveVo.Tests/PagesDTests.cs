@@ -189,9 +189,9 @@ public class PagesDTests
         vm.IsViewAtBoot = false;
 
         // The keys App.OnLaunched reads at start.
-        Assert.Equal(true, host.Settings.Values[SettingsKeys.StartCoreWithApp]);
-        Assert.Equal(true, host.Settings.Values[SettingsKeys.AppStartCore]);
-        Assert.Equal(false, host.Settings.Values[SettingsKeys.MinimizeOnStart]);
+        Assert.Equal(true, host.Settings.Values[SettingsKeys.StartWithWindowsEnabled]);
+        Assert.Equal(true, host.Settings.Values[SettingsKeys.StartWithWindowsRegistered]);
+        Assert.Equal(false, host.Settings.Values[SettingsKeys.StartWithWindowsViewAtBoot]);
     }
 
     [Fact]

@@ -220,29 +220,28 @@ namespace GalveVo
             // Both Core startup and the hosted services must finish before settings are read.
             await Task.WhenAll(coreStartTask, launchHost.StartAsync()).ConfigureAwait(true);
             
-            var sService = launchHost.Services.GetRequiredService<ISettingsService>();
+            var settings = launchHost.Services.GetRequiredService<ISettingsService>();
 
             // Load the settings before constructing any window so the UI reflects
             // the actual state from the moment of first render.
-            var settingsClient = sService as SettingsClient;
-            if (settingsClient is not null)
+            if (settings is SettingsClient settingsClient)
             {
                 // Only SettingsClient needs explicit loading. Any other ISettingsService is used
                 // as it is.
                 await settingsClient.InitializeAsync().ConfigureAwait(true);
             }
 
-            // Now apply the "Start Core With App" preference we just loaded.
-            bool startCoreWithApp = sService.GetValue<bool>(SolviVan.Contracts.Settings.SettingsKeys.StartCoreWithApp, sService.GetValue<bool>(SolviVan.Contracts.Settings.SettingsKeys.AppStartCore, false));
+            // Now apply the start-with-Windows preference we just loaded.
+            bool startWithWindows = settings.GetValue<bool>(SolviVan.Contracts.Settings.SettingsKeys.StartWithWindowsEnabled, settings.GetValue<bool>(SolviVan.Contracts.Settings.SettingsKeys.StartWithWindowsRegistered, false));
             // Fire-and-forget, so updating the start-with-Windows registration never delays
             // showing the window.
-            Task.Run(() => StartupManager.RefreshStartWithWin(startCoreWithApp));
+            Task.Run(() => StartupManager.RefreshStartWithWin(startWithWindows));
 
             // A minimized startup launch only keeps running when the persisted preference allows it.
-            bool minimizeOnStart = sService.GetValue<bool>(SolviVan.Contracts.Settings.SettingsKeys.MinimizeOnStart, true);
-            // MinimizeOnStart defaults to true. The app quits only when it was started with
+            bool viewAtBoot = settings.GetValue<bool>(SolviVan.Contracts.Settings.SettingsKeys.StartWithWindowsViewAtBoot, true);
+            // ViewAtBoot defaults to true. The app quits only when it was started with
             // --minimized and the user has turned that option off.
-            if (launchedMinimized && !minimizeOnStart)
+            if (launchedMinimized && !viewAtBoot)
             {
                 // The splash is dismissed and the single-instance lock is given up before the slow
                 // host stop. This way a new launch is not blocked during the two-second wait.

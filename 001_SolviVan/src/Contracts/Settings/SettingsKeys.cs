@@ -5,7 +5,7 @@ namespace SolviVan.Contracts.Settings;
 /// </summary>
 public static class SettingsKeys
 {
-    public const string StartCoreWithApp = "StartWithWindows.Enabled";
-    public const string AppStartCore = "StartWithWindows.Registered";
-    public const string MinimizeOnStart = "StartWithWindows.ViewAtBoot";
+    public const string StartWithWindowsEnabled = "StartWithWindows.Enabled";
+    public const string StartWithWindowsRegistered = "StartWithWindows.Registered";
+    public const string StartWithWindowsViewAtBoot = "StartWithWindows.ViewAtBoot";
 }

@@ -489,9 +489,7 @@ namespace SolviVan.UI.ViewModels.Pages
             {
                 try
                 {
-                    string lang = _localization.CurrentLanguageCode;
-                    bool thinkEnabled = ShowReasoning;
-                    var chunks = _aiService.SendChatStreamAsync(prompt, lang, thinkEnabled);
+                    var chunks = _aiService.SendChatStreamAsync(prompt, _localization.CurrentLanguageCode, ShowReasoning);
 
                     await foreach (var chunk in chunks)
                     {
@@ -1008,7 +1006,7 @@ namespace SolviVan.UI.ViewModels.Pages
 
                 long totalBytesCopied = 0;
                 var stopwatch = Stopwatch.StartNew();
-                long lastUpdateTicks = stopwatch.ElapsedMilliseconds;
+                long lastUpdateMs = stopwatch.ElapsedMilliseconds;
                 long lastBytesCopied = 0;
 
                 foreach (var (sourcePath, relativePath, fileSize) in allFiles)
@@ -1037,9 +1035,9 @@ namespace SolviVan.UI.ViewModels.Pages
                             var now = stopwatch.ElapsedMilliseconds;
                             // Progress is pushed at most every 200 ms, plus once when the last
                             // byte is copied, so the bar reaches its end.
-                            if (now - lastUpdateTicks >= 200 || totalBytesCopied == totalSizeInBytes)
+                            if (now - lastUpdateMs >= 200 || totalBytesCopied == totalSizeInBytes)
                             {
-                                var elapsedSec = (now - lastUpdateTicks) / 1000.0;
+                                var elapsedSec = (now - lastUpdateMs) / 1000.0;
                                 var copiedSinceLast = totalBytesCopied - lastBytesCopied;
                                 // Math.Max keeps the divisor above zero when the final update
                                 // comes in the same millisecond as the previous one. For example,
@@ -1062,7 +1060,7 @@ namespace SolviVan.UI.ViewModels.Pages
                                         speedText);
                                 });
 
-                                lastUpdateTicks = now;
+                                lastUpdateMs = now;
                                 lastBytesCopied = totalBytesCopied;
                             }
                         }

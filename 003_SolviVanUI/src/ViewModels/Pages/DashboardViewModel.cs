@@ -21,7 +21,7 @@ public sealed partial class DashboardViewModel : ObservableObject, IDisposable
     private readonly IDialogService _dialogs;
     private bool _isRefreshingMetrics;
     private CancellationTokenSource? _scanCts;
-    private bool _suppressAiMaskTransitions;
+    private bool _isApplyingAiSelection;
     private bool _suppressChildEvents;
 
     private readonly SystemMetrics _metrics = new();
@@ -382,7 +382,7 @@ public sealed partial class DashboardViewModel : ObservableObject, IDisposable
     /// hand pushes the state down to every group and item.
     /// </summary>
     private bool? _isSelectAll;
-    private readonly IDispatcherTimer _updatesDelayTimer;
+    private readonly IDispatcherTimer _metricsTimer;
     public bool? IsSelectAll 
     { 
         get => _isSelectAll; 
@@ -460,9 +460,9 @@ public sealed partial class DashboardViewModel : ObservableObject, IDisposable
         // off), which gives null.
         RecalculateMasterSelection();
 
-        _updatesDelayTimer = _dispatcher.CreateTimer();
-        _updatesDelayTimer.Interval = TimeSpan.FromSeconds(1);
-        _updatesDelayTimer.Tick += OnUpdatesDelayTick;
+        _metricsTimer = _dispatcher.CreateTimer();
+        _metricsTimer.Interval = TimeSpan.FromSeconds(1);
+        _metricsTimer.Tick += OnMetricsTimerTick;
 
         // Ultra preload starts a background scan right away
         if (_loadingPolicy.CurrentLevel == PagePreloadLevel.UltraPreload)
@@ -520,7 +520,7 @@ public sealed partial class DashboardViewModel : ObservableObject, IDisposable
     /// async void is required by the timer event signature; the try/catch keeps exceptions from
     /// escaping to the dispatcher.
     /// </summary>
-    private async void OnUpdatesDelayTick(object? sender, EventArgs e)
+    private async void OnMetricsTimerTick(object? sender, EventArgs e)
     {
         try
         {
@@ -844,7 +844,7 @@ public sealed partial class DashboardViewModel : ObservableObject, IDisposable
         // Spread the given total time over a fixed number of steps
         int stepCount = 10;
         // The delay has a floor of 10 ms; 250 ms becomes ten 25 ms steps, 200 ms ten 20 ms steps.
-        int stepDelay = Math.Max(10, totalMs / 10); 
+        int stepDelay = Math.Max(10, totalMs / stepCount);
         double increment = (end - start) / stepCount;
 
         for (int i = 1; i <= stepCount; i++)
@@ -900,7 +900,7 @@ public sealed partial class DashboardViewModel : ObservableObject, IDisposable
                      ScanStatusText = _localization.GetString("Dashboard.Apply.CleaningSystem");
                      // Items in a fully deselected category are skipped; duplicate ids are sent
                      // once, compared without regard to case.
-                     var checkedPaths = ScannedCleanCategories
+                     var checkedIds = ScannedCleanCategories
                          .Where(c => c.IsSelected != false)
                          .SelectMany(c => c.Items)
                          .Where(i => i.IsSelected)
@@ -908,9 +908,9 @@ public sealed partial class DashboardViewModel : ObservableObject, IDisposable
                          .Distinct(StringComparer.OrdinalIgnoreCase)
                          .ToList();
 
-                     if (checkedPaths.Count > 0)
+                     if (checkedIds.Count > 0)
                      {
-                         var cleanReport = await _core.CleanItemsAsync(checkedPaths);
+                         var cleanReport = await _core.CleanItemsAsync(checkedIds);
                          TotalFreedSessionBytes += cleanReport.FreedBytes;
                          OnPropertyChanged(nameof(FormattedTotalFreed));
                      }
@@ -1032,7 +1032,7 @@ public sealed partial class DashboardViewModel : ObservableObject, IDisposable
     {
         if (ScannedCleanCategories.Count == 0) return;
 
-        _suppressAiMaskTransitions = true;
+        _isApplyingAiSelection = true;
         try
         {
             foreach (var category in ScannedCleanCategories)
@@ -1047,7 +1047,7 @@ public sealed partial class DashboardViewModel : ObservableObject, IDisposable
         }
         finally
         {
-            _suppressAiMaskTransitions = false;
+            _isApplyingAiSelection = false;
         }
 
         // Runs after the flag is cleared so the cleaner toggle and totals are recalculated once
@@ -1060,7 +1060,7 @@ public sealed partial class DashboardViewModel : ObservableObject, IDisposable
         // The AI flag covers bulk reselection by ApplyAiSelectionToCleanCategories, and the child
         // flag covers toggle setters; both already recalculate once at the end, so per-item events
         // would only repeat that work many times.
-        if (_suppressAiMaskTransitions || _suppressChildEvents) return;
+        if (_isApplyingAiSelection || _suppressChildEvents) return;
         // Both names are checked because this handler is attached to items and to categories
         // alike.
         if (e.PropertyName == nameof(CleanItem.IsSelected) || e.PropertyName == nameof(CleanCategory.IsSelected))
@@ -1224,14 +1224,14 @@ public sealed partial class DashboardViewModel : ObservableObject, IDisposable
 
     public void StartMonitoring()
     {
-        if (!_updatesDelayTimer.IsEnabled) 
-            _updatesDelayTimer.Start();
+        if (!_metricsTimer.IsEnabled) 
+            _metricsTimer.Start();
     }
 
     public void StopMonitoring()
     {
-        if (_updatesDelayTimer.IsEnabled) 
-            _updatesDelayTimer.Stop();
+        if (_metricsTimer.IsEnabled) 
+            _metricsTimer.Stop();
     }
 
     public void Dispose()
@@ -1239,7 +1239,7 @@ public sealed partial class DashboardViewModel : ObservableObject, IDisposable
         _localization.LanguageChanged -= OnLanguageChanged;
         // Stopping the timer prevents further ticks; its Tick handler stays attached to this
         // instance.
-        _updatesDelayTimer.Stop();
+        _metricsTimer.Stop();
         _scanCts?.Dispose();
     }
 

@@ -4,6 +4,7 @@ using CommunityToolkit.Mvvm.Messaging;
 using SolviVan.UI.Models;
 using SolviVan.Contracts;
 using SolviVan.Contracts.Models;
+using SolviVan.Contracts.Settings;
 using SolviVan.UI.Native.Models;
 using SolviVan.UI.Services;
 using SolviVan.UI.Utils;
@@ -107,8 +108,8 @@ namespace SolviVan.UI.ViewModels.Pages
             var registered = StartupManager.IsStartWithWinRegistered();
             // Nested defaults: the "Enabled" key, then the older "Registered" key, then the actual
             // registry state.
-            IsStartWithWin = _settings.GetValue("StartWithWindows.Enabled", _settings.GetValue("StartWithWindows.Registered", registered));
-            IsViewAtBoot = _settings.GetValue("StartWithWindows.ViewAtBoot", true);
+            IsStartWithWin = _settings.GetValue(SettingsKeys.StartWithWindowsEnabled, _settings.GetValue(SettingsKeys.StartWithWindowsRegistered, registered));
+            IsViewAtBoot = _settings.GetValue(SettingsKeys.StartWithWindowsViewAtBoot, true);
             IsExperimentalEnabled = _settings.GetValue(SettingKeys.EnableExperimental, false);
             IsAutoUpdateEnabled = _settings.GetValue("AppUpdater.AutoUpdateEnabled", _updater?.AutoUpdateEnabled ?? false);
             UpdateCachedIndicators();
@@ -219,7 +220,7 @@ namespace SolviVan.UI.ViewModels.Pages
                     // set back to the current level. At this point the change handler runs again,
                     // but it returns early because the level is unchanged.
                     SelectedPreloadIndex = (int)SelectedPreloadLevel;
-                    RefreshSettingsLabels();
+                    NotifyPreloadLevelChanged();
                     return;
                 }
             }
@@ -234,7 +235,7 @@ namespace SolviVan.UI.ViewModels.Pages
                 SelectedPreloadIndex = (int)requested;
             }
             _preloadPolicy.CurrentLevel = requested;
-            RefreshSettingsLabels();
+            NotifyPreloadLevelChanged();
         }
 
         private void InitializePreloadOptions()
@@ -345,7 +346,7 @@ namespace SolviVan.UI.ViewModels.Pages
         [ObservableProperty]
         private LanguageOption _selectedLanguage = null!;
 
-        private void RefreshSettingsLabels()
+        private void NotifyPreloadLevelChanged()
         {
             OnPropertyChanged(nameof(IsPreloadManual));
             OnPropertyChanged(nameof(IsPreloadStandard));
@@ -637,7 +638,7 @@ namespace SolviVan.UI.ViewModels.Pages
             RefreshPreloadOptionLabels();
             OnPropertyChanged(nameof(PreloadLevelDescription));
             OnPropertyChanged(nameof(SelectedAppearanceDescription));
-            RefreshSettingsLabels();
+            NotifyPreloadLevelChanged();
 
             // Any found-update or error text is replaced by the version line after a language
             // change.
@@ -647,7 +648,7 @@ namespace SolviVan.UI.ViewModels.Pages
         [RelayCommand]
         public void OpenAboutPage()
         {
-            _navigation.Navigate("AboutPage");
+            _navigation.Navigate(NavigationDestination.About);
         }
 
         partial void OnIsExperimentalEnabledChanged(bool value)
@@ -682,10 +683,10 @@ namespace SolviVan.UI.ViewModels.Pages
             }
 
             StartupManager.SetStartWithWin(value);
-            _settings.SetValue("StartWithWindows.Enabled", value);
+            _settings.SetValue(SettingsKeys.StartWithWindowsEnabled, value);
             // Both keys are kept equal so that the constructor's fallback chain reads the same
             // value.
-            _settings.SetValue("StartWithWindows.Registered", value);
+            _settings.SetValue(SettingsKeys.StartWithWindowsRegistered, value);
         }
 
         partial void OnIsViewAtBootChanged(bool value)
@@ -695,7 +696,7 @@ namespace SolviVan.UI.ViewModels.Pages
                 return;
             }
 
-            _settings.SetValue("StartWithWindows.ViewAtBoot", value);
+            _settings.SetValue(SettingsKeys.StartWithWindowsViewAtBoot, value);
         }
 
         partial void OnSelectedAppearanceChanged(AppearanceOption value)

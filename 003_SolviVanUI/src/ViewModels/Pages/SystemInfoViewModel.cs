@@ -23,7 +23,7 @@ public sealed partial class SystemInfoViewModel : ObservableObject, IDisposable
     private readonly ILocalizationService _localization;
     private readonly IDialogService _dialogs;
     private readonly IDispatcherService _dispatcher;
-    private readonly IDispatcherTimer _updatesTimer;
+    private readonly IDispatcherTimer _metricsTimer;
     private bool _isRefreshingMetrics;
     private bool _hardwareLoaded;
 
@@ -122,9 +122,9 @@ public sealed partial class SystemInfoViewModel : ObservableObject, IDisposable
 
         LoadLocalFacts();
 
-        _updatesTimer = _dispatcher.CreateTimer();
-        _updatesTimer.Interval = TimeSpan.FromSeconds(1);
-        _updatesTimer.Tick += OnUpdatesTick;
+        _metricsTimer = _dispatcher.CreateTimer();
+        _metricsTimer.Interval = TimeSpan.FromSeconds(1);
+        _metricsTimer.Tick += OnMetricsTimerTick;
     }
 
     public void StartMonitoring()
@@ -135,21 +135,21 @@ public sealed partial class SystemInfoViewModel : ObservableObject, IDisposable
             _ = LoadHardwareAsync();
         _ = RefreshMetricsAsync();
 
-        if (!_updatesTimer.IsEnabled)
-            _updatesTimer.Start();
+        if (!_metricsTimer.IsEnabled)
+            _metricsTimer.Start();
     }
 
     public void StopMonitoring()
     {
-        if (_updatesTimer.IsEnabled)
-            _updatesTimer.Stop();
+        if (_metricsTimer.IsEnabled)
+            _metricsTimer.Stop();
     }
 
     /// <summary>
     /// async void is required by the timer event signature; RefreshMetricsAsync catches its own
     /// errors.
     /// </summary>
-    private async void OnUpdatesTick(object? sender, EventArgs e)
+    private async void OnMetricsTimerTick(object? sender, EventArgs e)
     {
         try
         {
@@ -367,6 +367,6 @@ public sealed partial class SystemInfoViewModel : ObservableObject, IDisposable
     public void Dispose()
     {
         _localization.LanguageChanged -= OnLanguageChanged;
-        _updatesTimer.Stop();
+        _metricsTimer.Stop();
     }
 }

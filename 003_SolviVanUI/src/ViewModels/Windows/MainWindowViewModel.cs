@@ -44,7 +44,7 @@ public partial class MainWindowViewModel : ObservableObject, IDisposable
 
     [ObservableProperty] private string _applicationTitle = "SolviVanAI";
     [ObservableProperty] private string _applicationVersion = string.Empty;
-    [ObservableProperty] private string _currentDestination = "Dashboard";
+    [ObservableProperty] private string _currentDestination = NavigationDestination.Dashboard;
     [ObservableProperty, NotifyCanExecuteChangedFor(nameof(GoBackCommand))] private bool _canGoBack;
     [ObservableProperty] private bool _isPaneOpen;
     [ObservableProperty] private bool _isExperimentalEnabled;
@@ -299,10 +299,10 @@ public partial class MainWindowViewModel : ObservableObject, IDisposable
     }
 
     [RelayCommand]
-    public void QuickScan() => Navigate("SoftwareScanner");
+    public void QuickScan() => Navigate(NavigationDestination.Utilities);
 
     [RelayCommand]
-    public void QuickOptimize() => Navigate("ApplicationStartupOptimization");
+    public void QuickOptimize() => Navigate(NavigationDestination.StartupProgram);
 
     [RelayCommand]
     public void QuickSettings() => Navigate(NavigationDestination.Settings);
@@ -699,7 +699,7 @@ public partial class MainWindowViewModel : ObservableObject, IDisposable
         // Leaves the experimental page when the feature is turned off while it is open.
         if (!message.IsEnabled && CurrentDestination == NavigationDestination.AiAssistant)
         {
-            Navigate("Dashboard");
+            Navigate(NavigationDestination.Dashboard);
         }
     }
 }
