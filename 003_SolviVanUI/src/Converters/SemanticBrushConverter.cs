@@ -14,8 +14,8 @@ namespace SolviVan.UI.Converters;
 /// </summary>
 public sealed class SemanticBrushConverter : IValueConverter
 {
-    // ✅ OPTIMIZED: Pre-instantiated brushes prevent repeated allocations during data binding
-    private static readonly SolidColorBrush TrueBrush = new(Color.FromArgb(255, 16, 185, 129));      // Green #10B981
+    // Pre-instantiated brushes prevent repeated allocations during data binding
+    private static readonly SolidColorBrush SuccessBrush = new(Color.FromArgb(255, 16, 185, 129));      // Green #10B981
     /// <summary>
     /// These brushes are shared static instances, so changing their Color changes every element
     /// that uses them.
@@ -44,15 +44,15 @@ public sealed class SemanticBrushConverter : IValueConverter
             var stringValue = value?.ToString();
             colorName = stringValue switch
             {
-                "True" or "True" or "Success" or "Green" or "Healthy" => "Success",
-                "False" or "False" or "Disabled" or "Gray" or "Unknown" => "Disabled",
+                "True" or "Success" or "Green" or "Healthy" => "Success",
+                "False" or "Disabled" or "Gray" or "Unknown" => "Disabled",
                 "Warning" or "Orange" or "Yellow" => "Warning",
                 "Error" or "Red" or "Critical" => "Error",
                 _ => "Disabled"
             };
         }
 
-        // ✅ OPTIMIZED: Try to find theme-specific resource keys first
+        // Try to find theme-specific resource keys first
         // This allows XAML resources to define semantic colors that work in both light/dark modes
 
         try
@@ -67,7 +67,7 @@ public sealed class SemanticBrushConverter : IValueConverter
                     ? "SemanticBackgroundDark"
                     : "SemanticBackgroundLight";
 
-                // Check theme dictionary first (newer WinUX pattern)
+                // Check theme dictionary first (newer WinUI pattern)
                 if (resources.ThemeDictionaries.TryGetValue(resourceKey, out var themeDictValue) &&
                     themeDictValue is ResourceDictionary themeDict &&
                     themeDict.TryGetValue(colorName, out var themedResource) &&
@@ -104,10 +104,10 @@ public sealed class SemanticBrushConverter : IValueConverter
             // Fallback to pre-instantiated brushes if theme lookup fails
         }
 
-        // ✅ FALLBACK: Return pre-instantiated brush based on color name (no new allocations)
+        // Return pre-instantiated brush based on color name (no new allocations)
         return colorName switch
         {
-            "Success" => TrueBrush,
+            "Success" => SuccessBrush,
             "Warning" => WarningBrush,
             "Error" => ErrorBrush,
             _ => Application.Current?.RequestedTheme == ApplicationTheme.Dark

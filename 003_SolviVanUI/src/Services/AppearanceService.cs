@@ -302,19 +302,19 @@ public sealed partial class AppearanceService : IAppearanceService
             // Hide the solid layer once the root element is loaded so the system backdrop shows through
             if (_service.CurrentMode != AppAppearanceMode.Default && _solidBackgroundLayer != null)
             {
-                _rootElement.Loaded += OnRootLoaded_Fade;
+                _rootElement.Loaded += OnRootLoadedHideSolidLayer;
             }
         }
 
-        private void OnRootLoaded_Fade(object sender, RoutedEventArgs e)
+        private void OnRootLoadedHideSolidLayer(object sender, RoutedEventArgs e)
         {
             // The handler unsubscribes itself, so it runs once per load it was hooked for.
-            _rootElement.Loaded -= OnRootLoaded_Fade;
+            _rootElement.Loaded -= OnRootLoadedHideSolidLayer;
             // The mode may have changed back to Default, or the session may have been disposed,
             // between attach and load, so this is checked again.
             if (!_disposed && _service.CurrentMode != AppAppearanceMode.Default && _solidBackgroundLayer != null)
             {
-                // MVP approach: avoid opacity animations that may trigger repeated effect rebuilds during window drag.
+                // No opacity animation: it may trigger repeated effect rebuilds during window drag.
                 // We just hide the solid layer to avoid Mica loading flash.
                 _solidBackgroundLayer.Visibility = Visibility.Collapsed;
             }
@@ -421,7 +421,7 @@ public sealed partial class AppearanceService : IAppearanceService
             var hWnd = Win32Interop.GetWindowFromWindowId(_window.AppWindow.Id);
             // The border colour is passed as a 0x00BBGGRR value, the layout the native window
             // attribute uses, not ARGB.
-            var color = isDark ? (uint)0x00334155 : (uint)0x00CBD5E1;
+            var color = isDark ? 0x00334155u : 0x00CBD5E1u;
             WindowHelper.ApplyNativeWindowRounding(hWnd, color, isDark);
 
             // The fade runs only after the first apply, only when light/dark actually flips, and
@@ -528,8 +528,8 @@ public sealed partial class AppearanceService : IAppearanceService
                         // until the root loads.
                         _solidBackgroundLayer.Visibility = Visibility.Visible;
                         _solidBackgroundLayer.Background = _service.GetThemeBackgroundBrush(isDark ? DarkThemeKey : LightThemeKey);
-                        _rootElement.Loaded -= OnRootLoaded_Fade;
-                        _rootElement.Loaded += OnRootLoaded_Fade;
+                        _rootElement.Loaded -= OnRootLoadedHideSolidLayer;
+                        _rootElement.Loaded += OnRootLoadedHideSolidLayer;
                     }
                 }
             }
@@ -627,7 +627,7 @@ public sealed partial class AppearanceService : IAppearanceService
 
             try
             {
-                _rootElement.Loaded -= OnRootLoaded_Fade;
+                _rootElement.Loaded -= OnRootLoadedHideSolidLayer;
             }
             catch { }
 

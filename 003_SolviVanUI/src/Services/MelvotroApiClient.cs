@@ -86,15 +86,14 @@ public sealed class MelvotroApiClient : IMelvotroApiClient
             && dataElement.ValueKind == JsonValueKind.Object
             && dataElement.TryGetProperty("updateAvailable", out _))
         {
-            var innerPayload = JsonSerializer.Deserialize<UpdateCheckResponse>(dataElement.GetRawText(), _jsonOptions)
+            var payload = JsonSerializer.Deserialize<UpdateCheckResponse>(dataElement.GetRawText(), _jsonOptions)
                 ?? throw new MelvotroApiException("The update server returned an empty success envelope.");
 
             if (root.TryGetProperty("status", out var statusElement) && statusElement.ValueKind == JsonValueKind.String)
             {
-                innerPayload.Status = statusElement.GetString() ?? "success";
+                payload.Status = statusElement.GetString() ?? "success";
             }
 
-            var payload = innerPayload;
             payload.Sha256 ??= payload.Sha256Hash;
 
             if (payload.HasUpdate)

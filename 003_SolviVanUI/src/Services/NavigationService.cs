@@ -287,9 +287,9 @@ public sealed class NavigationService : INavigationService
                     if (ct.IsCancellationRequested) return;
                     // The collect, finalize, collect sequence also frees objects released by
                     // finalizers before the working set is emptied.
-                    GC.Collect(2, GCCollectionMode.Aggressive, blocking: true);
+                    GC.Collect(GC.MaxGeneration, GCCollectionMode.Aggressive, blocking: true);
                     GC.WaitForPendingFinalizers();
-                    GC.Collect(2, GCCollectionMode.Aggressive, blocking: true);
+                    GC.Collect(GC.MaxGeneration, GCCollectionMode.Aggressive, blocking: true);
                     using var process = Process.GetCurrentProcess();
                     // The result is ignored; trimming is best effort and any failure is swallowed.
                     _ = EmptyWorkingSet(process.Handle);

@@ -15,7 +15,7 @@ public sealed class PageLoadingPolicyService : IPageLoadingPolicyService
     private readonly ISettingsService _settings;
     private readonly IServiceProvider _services;
     private PagePreloadLevel _currentLevel;
-    private bool _ultraPreloadRan;
+    private bool _preloadRunning;
 
     public event EventHandler<PagePreloadLevel>? LevelChanged;
 
@@ -65,8 +65,8 @@ public sealed class PageLoadingPolicyService : IPageLoadingPolicyService
     {
         // Guards against overlapping runs; the flag is cleared in finally, so a later call can
         // preload again.
-        if (_ultraPreloadRan) return;
-        _ultraPreloadRan = true;
+        if (_preloadRunning) return;
+        _preloadRunning = true;
         try
         {
             try
@@ -86,7 +86,7 @@ public sealed class PageLoadingPolicyService : IPageLoadingPolicyService
         }
         finally
         {
-            _ultraPreloadRan = false;
+            _preloadRunning = false;
         }
     }
 }
