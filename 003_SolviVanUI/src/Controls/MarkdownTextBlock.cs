@@ -16,7 +16,7 @@ public sealed class MarkdownTextBlock : UserControl
 
     public static readonly DependencyProperty IsTextSelectionEnabledProperty = DependencyProperty.Register(
         nameof(IsTextSelectionEnabled), typeof(bool), typeof(MarkdownTextBlock),
-        new PropertyMetadata(true, OnSelectionChanged));
+        new PropertyMetadata(true, OnIsTextSelectionEnabledChanged));
 
     public static readonly DependencyProperty TextWrappingProperty = DependencyProperty.Register(
         nameof(TextWrapping), typeof(TextWrapping), typeof(MarkdownTextBlock),
@@ -64,7 +64,7 @@ public sealed class MarkdownTextBlock : UserControl
         Content = m_richTextBlock;
     }
 
-    private static void OnSelectionChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+    private static void OnIsTextSelectionEnabledChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
     {
         if (d is MarkdownTextBlock md && e.NewValue is bool selectionValue)
         {

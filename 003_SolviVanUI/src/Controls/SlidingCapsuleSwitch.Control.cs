@@ -136,7 +136,7 @@ public sealed partial class SlidingCapsuleSwitch
             ctrl.ApplyItemLayout();
             // Sizes have to be applied before the pill is measured; called the other way round,
             // the pill would take the width of the old layout.
-            ctrl.UpdateActiveButtonWidth(false);
+            ctrl.UpdatePill(false);
         }
     }
 
@@ -243,7 +243,7 @@ public sealed partial class SlidingCapsuleSwitch
 
         // Recalculate widths with new text
         ApplyItemLayout();
-        UpdateActiveButtonWidth(false);
+        UpdatePill(false);
     }
 
     /// <summary>
@@ -320,7 +320,7 @@ public sealed partial class SlidingCapsuleSwitch
                 ui.Button.Content = ui.Icon;
             }
             ApplyItemLayout();
-            UpdateActiveButtonWidth(false);
+            UpdatePill(false);
         }
         else if (e.PropertyName == nameof(SegmentedItem.ToolTip) || e.PropertyName == nameof(SegmentedItem.ToolTipKey))
         {
@@ -378,10 +378,7 @@ public sealed partial class SlidingCapsuleSwitch
             // indices can differ from the positions in ItemsSource.
             if (obj is SegmentedItem item)
             {
-                // Copied into a separate local so each Click lambda keeps its own index rather
-                // than the loop counter's final value.
-                int capturedIndex = idx;
-                var ui = CreateItemButton(item, capturedIndex);
+                var ui = CreateItemButton(item, idx);
                 _itemElements.Add(ui);
                 ItemsPanel.Children.Add(ui.Button);
                 idx++;
@@ -410,7 +407,7 @@ public sealed partial class SlidingCapsuleSwitch
         // Not animated, so rebuilding puts the pill and colours straight into place without a
         // slide.
         UpdateSelectionVisuals(false);
-        UpdateActiveButtonWidth(false);
+        UpdatePill(false);
     }
 
     private ItemUIElements CreateItemButton(SegmentedItem item, int index)
@@ -428,7 +425,7 @@ public sealed partial class SlidingCapsuleSwitch
 
         button.CornerRadius = ItemCornerRadius;
 
-        // 2. Tooltip logic
+        // Tooltip
         var toolTipText = ResolveToolTip(item);
         if (!string.IsNullOrEmpty(toolTipText))
         {
@@ -444,7 +441,7 @@ public sealed partial class SlidingCapsuleSwitch
         // 16 * 0.8 = 12.8 is used.
         double iconHeight = item.IconHeight ?? item.IconWidth ?? iconSize;
 
-        // 3. Basic Icon generation
+        // Basic icon generation
         if (!string.IsNullOrEmpty(item.IconGlyph))
         {
             icon = new FontIcon
@@ -688,7 +685,7 @@ public sealed partial class SlidingCapsuleSwitch
         _isUpdating = false;
 
         UpdateSelectionVisuals(animated);
-        UpdateActiveButtonWidth(animated);
+        UpdatePill(animated);
 
         // Notify selection changed
         SelectionChanged?.Invoke(this, index);
@@ -714,7 +711,7 @@ public sealed partial class SlidingCapsuleSwitch
             _isUpdating = false;
 
             UpdateSelectionVisuals(animated);
-            UpdateActiveButtonWidth(animated);
+            UpdatePill(animated);
 
             // Notify selection changed
             SelectionChanged?.Invoke(this, index);
@@ -937,7 +934,7 @@ public sealed partial class SlidingCapsuleSwitch
     /// Updates the width and position of the floating active pill with OptimizerNexus animation.
     /// Width matches the active button width.
     /// </summary>
-    private void UpdateActiveButtonWidth(bool animate)
+    private void UpdatePill(bool animate)
     {
         if (SelectedIndex < 0 || SelectedIndex >= _itemElements.Count)
         {

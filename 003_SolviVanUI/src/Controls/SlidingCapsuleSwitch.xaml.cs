@@ -196,7 +196,7 @@ private void OnLoaded(object sender, RoutedEventArgs e)
         // Strings are refreshed on load because the language may have changed while the control
         // was unloaded and not listening.
         RefreshLocalizedStrings();
-        UpdateActiveButtonWidth(animate: false);
+        UpdatePill(animate: false);
     }
 
     private void OnUnloaded(object sender, RoutedEventArgs e)
@@ -212,7 +212,7 @@ private void OnLoaded(object sender, RoutedEventArgs e)
     private void OnSizeChanged(object sender, SizeChangedEventArgs e)
     {
         // The pill is placed by measured offsets, so any resize has to reposition it at once.
-        UpdateActiveButtonWidth(animate: false);
+        UpdatePill(animate: false);
     }
 
     private void OnActualThemeChanged(FrameworkElement sender, object args)

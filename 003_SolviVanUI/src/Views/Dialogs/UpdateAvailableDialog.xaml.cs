@@ -82,11 +82,11 @@ public sealed partial class UpdateAvailableDialog : ContentDialog
         DispatcherQueue?.TryEnqueue(() => HandleServiceStatus(e));
     }
 
-    private void HandleServiceStatus(ServiceUpdaterStatus e)
+    private void HandleServiceStatus(ServiceUpdaterStatus status)
     {
         // The service can report busy through its flags or through the phase name. These phase
         // strings must match what the service sends, or the busy view never shows.
-        bool isBusy = e.IsDownloading || e.IsInstalling || e.Phase == "Downloading" || e.Phase == "Verifying" || e.Phase == "Launching";
+        bool isBusy = status.IsDownloading || status.IsInstalling || status.Phase == "Downloading" || status.Phase == "Verifying" || status.Phase == "Launching";
 
         if (isBusy)
         {
@@ -96,17 +96,16 @@ public sealed partial class UpdateAvailableDialog : ContentDialog
             // Later stays usable only while bytes are still downloading, because only that stage
             // can be cancelled. Once verifying or installing, it is disabled even for optional
             // updates.
-            LaterButton.IsEnabled = !e.IsMandatory && e.IsDownloading;
+            LaterButton.IsEnabled = !status.IsMandatory && status.IsDownloading;
 
             // Verifying and launching report no byte progress, so the bar is made indeterminate
             // instead of sitting at the last percentage.
-            ProgressBar.IsIndeterminate = e.Phase == "Verifying" || e.Phase == "Launching";
-            ProgressBar.Value = e.Percentage;
+            ProgressBar.IsIndeterminate = status.Phase == "Verifying" || status.Phase == "Launching";
+            ProgressBar.Value = status.Percentage;
             
-            var pct = $"{e.Percentage}%";
-            PercentageText.Text = pct;
+            PercentageText.Text = $"{status.Percentage}%";
             
-            StatusText.Text = e.Phase switch
+            StatusText.Text = status.Phase switch
             {
                 "Verifying" => _localization.GetString("Updates_Verifying"),
                 "Launching" => _localization.GetString("Updates_Installing"),
@@ -115,27 +114,27 @@ public sealed partial class UpdateAvailableDialog : ContentDialog
 
             // TotalBytes of 0 means the size is unknown. Then only the received amount is shown,
             // for example 5242880 bytes gives "5.0 MB".
-            if (e.TotalBytes > 0)
+            if (status.TotalBytes > 0)
             {
-                var receivedMb = e.BytesReceived / (1024.0 * 1024.0);
-                var totalMb = e.TotalBytes / (1024.0 * 1024.0);
-                var speedText = !string.IsNullOrWhiteSpace(e.Speed) ? _localization.GetString("Updates_SpeedSuffix") + e.Speed : string.Empty;
+                var receivedMb = status.BytesReceived / (1024.0 * 1024.0);
+                var totalMb = status.TotalBytes / (1024.0 * 1024.0);
+                var speedText = !string.IsNullOrWhiteSpace(status.Speed) ? _localization.GetString("Updates_SpeedSuffix") + status.Speed : string.Empty;
                 ProgressText.Text = $"{receivedMb:0.0} MB / {totalMb:0.0} MB{speedText}";
             }
-            else if (e.BytesReceived > 0)
+            else if (status.BytesReceived > 0)
             {
-                var receivedMb = e.BytesReceived / (1024.0 * 1024.0);
+                var receivedMb = status.BytesReceived / (1024.0 * 1024.0);
                 ProgressText.Text = $"{receivedMb:0.0} MB";
             }
         }
-        else if (e.Phase == "Error" && !string.IsNullOrWhiteSpace(e.Error))
+        else if (status.Phase == "Error" && !string.IsNullOrWhiteSpace(status.Error))
         {
             _isDownloading = false;
             UpdateButton.IsEnabled = true;
             LaterButton.IsEnabled = !_updateInfo.IsMandatory;
 
             ErrorBar.Severity = InfoBarSeverity.Error;
-            ErrorBar.Message = e.Error;
+            ErrorBar.Message = status.Error;
             ErrorBar.IsOpen = true;
         }
     }

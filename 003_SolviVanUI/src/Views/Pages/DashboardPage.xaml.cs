@@ -17,7 +17,7 @@ namespace SolviVan.UI.Views.Pages
     public sealed partial class DashboardPage : Page, INavigableView<DashboardViewModel>
     {
         private readonly DashboardViewModel _viewModel;
-        private Storyboard _selectAllTransitionStoryboard;
+        private Storyboard? _layoutTransitionStoryboard;
 
         /// <summary>
         /// Gets the <see cref="DashboardViewModel"/> view model for this <see cref="DashboardPage"/> instance.
@@ -126,8 +126,8 @@ namespace SolviVan.UI.Views.Pages
                 return;
             }
 
-            _selectAllTransitionStoryboard?.Stop();
-            _selectAllTransitionStoryboard = null;
+            _layoutTransitionStoryboard?.Stop();
+            _layoutTransitionStoryboard = null;
 
             double pageHeight = ActualHeight;
             if (pageHeight > 0)
@@ -139,8 +139,8 @@ namespace SolviVan.UI.Views.Pages
 
             if (!animate)
             {
-                CompletionPanelTranslate.Y = 0;
                 TopSpacerTranslate.Y = 0;
+                CompletionPanelTranslate.Y = 0;
 
                 if (isManualMode)
                 {
@@ -170,16 +170,16 @@ namespace SolviVan.UI.Views.Pages
 
                 // Keep the top section visually in place, then slide it up
                 TopSpacer.Margin = new Thickness(0, 16, 0, 16);
-                CompletionPanelTranslate.Y = shift;
+                TopSpacerTranslate.Y = shift;
 
                 CompletionPanel.Visibility = Visibility.Visible;
                 CompletionPanel.Opacity = 0;
 
                 double panelOffset = Math.Min(shift + 20, 50);
-                TopSpacerTranslate.Y = panelOffset;
+                CompletionPanelTranslate.Y = panelOffset;
 
-                storyboard.Children.Add(CreateEaseOutAnimation(CompletionPanelTranslate, "Y", shift, 0, 350));
-                storyboard.Children.Add(CreateEaseOutAnimation(TopSpacerTranslate, "Y", panelOffset, 0, 370));
+                storyboard.Children.Add(CreateEaseOutAnimation(TopSpacerTranslate, "Y", shift, 0, 350));
+                storyboard.Children.Add(CreateEaseOutAnimation(CompletionPanelTranslate, "Y", panelOffset, 0, 370));
                 storyboard.Children.Add(CreateEaseOutAnimation(CompletionPanel, "Opacity", 0, 1, 270));
             }
             else
@@ -197,17 +197,17 @@ namespace SolviVan.UI.Views.Pages
 
                 // Keep the top section visually in place, then slide it down
                 TopSpacer.Margin = new Thickness(0, topMargin, 0, 16);
-                CompletionPanelTranslate.Y = -shift;
+                TopSpacerTranslate.Y = -shift;
 
                 double fromOpacity = CompletionPanel.Opacity > 0 ? CompletionPanel.Opacity : 1;
                 storyboard.Children.Add(CreateEaseOutAnimation(CompletionPanel, "Opacity", fromOpacity, 0, 200));
-                storyboard.Children.Add(CreateEaseOutAnimation(TopSpacerTranslate, "Y", TopSpacerTranslate.Y, 24, 200));
-                storyboard.Children.Add(CreateEaseOutAnimation(CompletionPanelTranslate, "Y", -shift, 0, 350));
+                storyboard.Children.Add(CreateEaseOutAnimation(CompletionPanelTranslate, "Y", CompletionPanelTranslate.Y, 24, 200));
+                storyboard.Children.Add(CreateEaseOutAnimation(TopSpacerTranslate, "Y", -shift, 0, 350));
 
                 storyboard.Completed += OnLayoutTransitionCompleted;
             }
 
-            _selectAllTransitionStoryboard = storyboard;
+            _layoutTransitionStoryboard = storyboard;
             storyboard.Begin();
         }
 
@@ -234,7 +234,7 @@ namespace SolviVan.UI.Views.Pages
                 // The storyboard holds its end values over local writes until it is stopped.
                 (sender as Storyboard)?.Stop();
                 CompletionPanel.Visibility = Visibility.Collapsed;
-                TopSpacerTranslate.Y = 0;
+                CompletionPanelTranslate.Y = 0;
                 CompletionPanel.Opacity = 0;
             }
         }
@@ -272,8 +272,8 @@ namespace SolviVan.UI.Views.Pages
             ViewModel.StopMonitoring();
             AnimateEntryStoryboard.Stop();
             ShimmerStoryboard.Stop();
-            _selectAllTransitionStoryboard?.Stop();
-            _selectAllTransitionStoryboard = null;
+            _layoutTransitionStoryboard?.Stop();
+            _layoutTransitionStoryboard = null;
         }
 
         private void OnPageSizeChanged(object sender, SizeChangedEventArgs e)
@@ -296,8 +296,8 @@ namespace SolviVan.UI.Views.Pages
             ViewModel.StopMonitoring();
             AnimateEntryStoryboard.Stop();
             ShimmerStoryboard.Stop();
-            _selectAllTransitionStoryboard?.Stop();
-            _selectAllTransitionStoryboard = null;
+            _layoutTransitionStoryboard?.Stop();
+            _layoutTransitionStoryboard = null;
         }
 
         private void OnSuccessButtonPointerEntered(object sender, PointerRoutedEventArgs e)

@@ -31,10 +31,9 @@ namespace SolviVan.UI.Views.Pages
             // Assigned before InitializeComponent, because the x:Bind paths such as ViewModel.Apps
             // and ViewModel.IsLoading read this property and would otherwise find null.
             _viewModel = viewModel;
-            global::System.Object dataContextHolder = this;
             // The page itself, not the view model, is the DataContext, so any {Binding} paths
             // resolve from the page, as the x:Bind paths do.
-            this.DataContext = dataContextHolder;
+            this.DataContext = this;
             this.InitializeComponent();
         }
     }

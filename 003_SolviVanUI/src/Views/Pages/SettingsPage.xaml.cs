@@ -37,23 +37,23 @@ public sealed partial class SettingsPage : Page, INavigableView<SettingsViewMode
         base.OnNavigatedTo(e);
         // Frame navigation and the INavigationAware call both route here, so either path can
         // request the scroll to the update section.
-        SettingsPage_Loaded(e.Parameter);
+        ScrollToUpdateSectionIfRequested(e.Parameter);
     }
 
     public void OnNavigatedTo(object parameter)
     {
-        SettingsPage_Loaded(parameter);
+        ScrollToUpdateSectionIfRequested(parameter);
     }
 
     public void OnNavigatedFrom()
     {
     }
 
-    private void SettingsPage_Loaded(object e)
+    private void ScrollToUpdateSectionIfRequested(object parameter)
     {
         // Only the about or update tags, compared case-insensitively, trigger the scroll; any
         // other or non-string parameter leaves the position unchanged.
-        if (e is string param && (param.Equals(LocalizedStrings.Navigation.TagAbout, StringComparison.OrdinalIgnoreCase)
+        if (parameter is string param && (param.Equals(LocalizedStrings.Navigation.TagAbout, StringComparison.OrdinalIgnoreCase)
                                   || param.Equals(LocalizedStrings.Navigation.TagUpdate, StringComparison.OrdinalIgnoreCase)))
         {
             // Kept set so the Loaded handler repeats the scroll once the page is in the tree,
@@ -70,7 +70,7 @@ public sealed partial class SettingsPage : Page, INavigableView<SettingsViewMode
             PerformScroll();
             // A second pass 180 ms later catches content that grows after the first layout, such
             // as the update InfoBar loading.
-            _ = Task.Run(ExecuteInternalDelayScrollAsync);
+            _ = Task.Run(ScrollAgainAfterDelayAsync);
         });
     }
 
@@ -91,7 +91,7 @@ public sealed partial class SettingsPage : Page, INavigableView<SettingsViewMode
         catch { }
     }
 
-    private async Task ExecuteInternalDelayScrollAsync()
+    private async Task ScrollAgainAfterDelayAsync()
     {
         await Task.Delay(180);
         DispatcherQueue?.TryEnqueue(Microsoft.UI.Dispatching.DispatcherQueuePriority.Low, PerformScroll);
