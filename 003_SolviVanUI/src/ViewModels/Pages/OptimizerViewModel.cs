@@ -30,16 +30,15 @@ public partial class OptimizerViewModel : ObservableObject, INavigationAware, ID
     [ObservableProperty]
     private ObservableCollection<TweakInfo> _allTweaks = [];
 
-    public bool IsTweaksTabSelected => SelectedTabIndex == 0;
-    public bool IsServicesTabSelected => SelectedTabIndex == 1;
+    public bool IsTweaksTabSelected => SelectedTabIndex == (int)OptimizerSubTab.Tweaks;
+    public bool IsServicesTabSelected => SelectedTabIndex == (int)OptimizerSubTab.Services;
     public ObservableCollection<SegmentedItem> TabOptions => _tabOptions;
 
     private readonly ObservableCollection<SegmentedItem> _tabOptions =
     [
         new SegmentedItem
         {
-            // Each tab's Value is the enum cast to int, so it matches SelectedTabIndex: 0 is
-            // Tweaks and 1 is Services.
+            // Each tab's Value is the enum cast to int, so it matches SelectedTabIndex.
             Value = (int)OptimizerSubTab.Tweaks,
             IconGlyph = AppIcons.AutoFixHigh,
             IconSize = 14,
@@ -117,12 +116,12 @@ public partial class OptimizerViewModel : ObservableObject, INavigationAware, ID
         // Setting SelectedTabIndex above can already have started a load through
         // OnSelectedTabIndexChanged. The IsLoading and IsLoadingServices checks here stop a second
         // load from starting. The tweaks tab also has to pass the page loading policy.
-        if (SelectedTabIndex == 0)
+        if (SelectedTabIndex == (int)OptimizerSubTab.Tweaks)
         {
             if (_loadingPolicy.ShouldAutoLoadOnPageEnter(AppPageKeys.Optimizer) && AllTweaks.Count == 0 && !IsLoading)
                 _ = LoadTweaksAsync();
         }
-        else if (SelectedTabIndex == 1 && !_servicesLoaded && !IsLoadingServices)
+        else if (SelectedTabIndex == (int)OptimizerSubTab.Services && !_servicesLoaded && !IsLoadingServices)
         {
             _ = LoadServicesAsync();
         }
@@ -135,13 +134,13 @@ public partial class OptimizerViewModel : ObservableObject, INavigationAware, ID
         if (string.Equals(subTab, OptimizerSubTabCatalog.Tweaks, StringComparison.OrdinalIgnoreCase) ||
             string.Equals(subTab, OptimizerSubTabCatalog.TweaksAlias, StringComparison.OrdinalIgnoreCase))
         {
-            SelectedTabIndex = 0;
+            SelectedTabIndex = (int)OptimizerSubTab.Tweaks;
             return;
         }
 
         if (string.Equals(subTab, OptimizerSubTabCatalog.Services, StringComparison.OrdinalIgnoreCase) ||
             string.Equals(subTab, OptimizerSubTabCatalog.ServicesAlias, StringComparison.OrdinalIgnoreCase))
-            SelectedTabIndex = 1;
+            SelectedTabIndex = (int)OptimizerSubTab.Services;
     }
 
     public void OnNavigatedFrom()
@@ -621,11 +620,11 @@ public partial class OptimizerViewModel : ObservableObject, INavigationAware, ID
         // Tweaks reload only while the list is empty, whereas services load once per instance
         // through _servicesLoaded. A tweaks load that returns nothing is therefore tried again on
         // each switch back to the tab.
-        if (value == 0 && AllTweaks.Count == 0 && !IsLoading)
+        if (value == (int)OptimizerSubTab.Tweaks && AllTweaks.Count == 0 && !IsLoading)
         {
             _ = LoadTweaksAsync();
         }
-        else if (value == 1 && !_servicesLoaded && !IsLoadingServices)
+        else if (value == (int)OptimizerSubTab.Services && !_servicesLoaded && !IsLoadingServices)
         {
             _ = LoadServicesAsync();
         }

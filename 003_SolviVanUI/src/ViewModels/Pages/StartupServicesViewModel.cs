@@ -8,12 +8,12 @@ using SolviVan.UI.Utils;
 
 namespace SolviVan.UI.ViewModels.Pages;
 
+/// <summary>
+/// Page for switching services between automatic and disabled startup; subscribes to language
+/// changes in the constructor and unsubscribes in Dispose.
+/// </summary>
 public partial class StartupServicesViewModel : ObservableObject, INavigationAware, IDisposable
 {
-    /// <summary>
-    /// Page for switching services between automatic and disabled startup; subscribes to language
-    /// changes in the constructor and unsubscribes in Dispose.
-    /// </summary>
     private readonly ICoreService core;
     private readonly ILocalizationService localization;
     private readonly IDialogService dialogs;
